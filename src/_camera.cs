@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class _camera : MonoBehaviour {
+	private GameObject plane;
+	private float spdx;
+	private float spdy;
+	private Transform clouds;
+	
+	private void Start() {
+		plane = GameObject.Find("plane");
+		clouds = transform.FindChild("clouds");
+	}
+	
+	public void set_pos(Vector3 p) {
+		transform.localPosition = transform.position = p;
+	}
+	
+	private void Update () {
+		if (plane) {
+			Vector3 plane_pos = plane.GetComponent<control>().get_pos();
+			Vector3 x;
+			x.x = Mathf.SmoothDamp(transform.position.x, plane_pos.x, ref spdx, 0.1f, 500);
+			x.y = Mathf.SmoothDamp(transform.position.y, plane_pos.y, ref spdy, 0.1f, 500);
+			x.z = 0;
+			transform.position = x;
+			
+			if (clouds) {
+				// Scrolls the clouds at 1/20 of the camera position. For example, a camera at x=40
+				// shifts the texture by 2.
+				clouds.GetComponent<Renderer>().material.mainTextureOffset = new Vector2(x.x/20, x.y/20);
+			}
+		}
+	}
+}

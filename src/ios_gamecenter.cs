@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no behaviour; adding it to an object changes nothing.
+/// </summary>
+public class ios_gamecenter : MonoBehaviour {
+}

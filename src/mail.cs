@@ -1,0 +1,106 @@
+using UnityEngine;
+
+public class mail : MonoBehaviour {
+
+  public bool hud = false;
+  public float fr_offset = 0.0f;
+
+  public float spd = 1.0f;
+
+  private int id = -1;
+
+  private bool first_time = true;
+
+  private game _game;
+  private game_data _gamedata;
+
+  public bool collected;
+
+  private float angle;
+
+  private Vector3 start_pos;
+  private Vector3 spd_pos;
+
+  public void set_id (int _id) {
+    id = _id;
+  }
+
+  public int get_id () {
+    return id;
+  }
+
+  void Start () {
+    GameObject g = GameObject.Find("game");
+    if (g) {
+      _game = g.GetComponent<game>();
+    }
+    _gamedata = game_data.Instance();
+    if (first_time) {
+      start_pos = transform.localPosition;
+    }
+    first_time = false;
+  }
+
+  public void reset (bool cl) {
+    if (first_time) {
+      start_pos = transform.localPosition;
+    }
+    transform.localPosition = start_pos;
+    collected = cl;
+    first_time = false;
+  }
+
+  void Update () {
+
+    Vector3 pp = new Vector3(0, 0, 0);
+    if (_game != null) {
+      pp = _game.get_plane_pos();
+    }
+
+    if (_game == null || ((_game.get_game_state() == 1) && (! _game.get_paused()))) {
+      angle += Time.deltaTime * 500.0f;
+    }
+    transform.localRotation = Quaternion.Euler(0.0f, angle, 125.0f);
+    if (_game != null) {
+      if ((_game.get_game_state() != 1) || _game.get_paused()) {
+        angle = 0.0f;
+      }
+    }
+
+    if (collected) {
+      GetComponent<Renderer>().material.color = new Color(0.5f, 0.5f, 0.5f, 0.25f);
+    } else {
+      GetComponent<Renderer>().material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+    }
+
+    pp.z = 0;
+    Vector3 this_pos = transform.localPosition;
+    this_pos.z = 0;
+
+    if ((! hud) && (! collected) && (_gamedata.magnet != 0) && Vector3.Distance(pp, this_pos) < 3.0f) {
+      GetComponent<Renderer>().material.color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
+      this_pos.x = Mathf.SmoothDamp(this_pos.x, pp.x, ref spd_pos.x, 0.25f, 500.0f);
+      this_pos.y = Mathf.SmoothDamp(this_pos.y, pp.y, ref spd_pos.y, 0.25f, 500.0f);
+      this_pos.z = transform.localPosition.z;
+      transform.localPosition = this_pos;
+    }
+
+    if (_game != null && (! hud) && (! collected)) {
+      if (Mathf.Abs(pp.x - transform.position.x) < transform.localScale.x) {
+        if (Mathf.Abs(pp.y - transform.position.y) < transform.localScale.y) {
+          if (_game != null) {
+            _game.mail_collect(id);
+          }
+          if (_game != null) {
+            Transform t;
+            t = Instantiate(_game.ptc_stars_prefab, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 0)) as Transform;
+            t.transform.localPosition = transform.position;
+            t.gameObject.name = "ptc";
+          }
+          collected = true;
+          transform.localPosition = start_pos;
+        }
+      }
+    }
+	}
+}
