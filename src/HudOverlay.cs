@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class HudOverlay: MonoBehaviour {
-	private GameManager _game;
+	private game _game;
 	private Transform camera;
 	private Transform map;
 	private Transform distance;
@@ -100,7 +100,7 @@ public class HudOverlay: MonoBehaviour {
 		// These hold the SmoothDamp velocities for the sliding counters. Each slot may be used by
 		// only one element, or their motions interfere.
 		acc_dt = new float[16];
-		_game = GameObject.Find("game").GetComponent<GameManager>();
+		_game = GameObject.Find("game").GetComponent<game>();
 		camera = GameObject.Find("camera").transform;
 		small_coins = new Transform[6];
 		small_mails = new Transform[6];
@@ -383,10 +383,10 @@ public class HudOverlay: MonoBehaviour {
 	public int current_tip = -1;
 	public void ShowTip(int _t) {
 		tip.gameObject.SetActive(true);
-		tip.gameObject.GetComponent<TipPanel>().set_tip(_t);
+		tip.gameObject.GetComponent<tip>().set_tip(_t);
 	}
 	public void tip_off() {
-		tip.gameObject.GetComponent<TipPanel>().reset();
+		tip.gameObject.GetComponent<tip>().reset();
 		tip.gameObject.SetActive(false);
 		tip_ask_off();
 		current_tip = -1;
@@ -394,7 +394,7 @@ public class HudOverlay: MonoBehaviour {
 	
 	public void tip_first_on() {
 		tip_first.gameObject.SetActive(true);
-		tip_first.gameObject.GetComponent<TipPanel>().set_tip(255);
+		tip_first.gameObject.GetComponent<tip>().set_tip(255);
 		tip_first.transform.FindChild("tut").gameObject.GetComponent<change_tut>().reset();
 	}
 	public void tip_first_off() {
@@ -820,7 +820,7 @@ public class HudOverlay: MonoBehaviour {
 		return teleport_time;
 	}
 	public bool get_tip_lock() {
-		return tip.gameObject.GetComponent<TipPanel>().get_lock();
+		return tip.gameObject.GetComponent<tip>().get_lock();
 	}
 	
 	public void teleport_on() {
@@ -1016,7 +1016,7 @@ public class HudOverlay: MonoBehaviour {
 			for(i=0; i<nmails; i++) {
 				Transform mail = _game.get_mail(i);
 				if(mail!=null) {
-					if(mail.gameObject.GetComponent<MailPickup>().collected)
+					if(mail.gameObject.GetComponent<mail>().collected)
 						continue;
 					tp = mail.transform.position;
 					tp.z = 0f;
@@ -1103,7 +1103,7 @@ public class HudOverlay: MonoBehaviour {
 		
 		// Each dialog eases to y 0 when active and to y -8 when hidden, and the tip lock keeps
 		// them all hidden. Each dialog has its own velocity field.
-		bool tip_locked = tip.gameObject.GetComponent<TipPanel>().get_lock();
+		bool tip_locked = tip.gameObject.GetComponent<tip>().get_lock();
 		if(retry_ask.gameObject.active && !tip_locked) {
 			temp_p.y = Mathf.SmoothDamp(temp_p.y, 0f, ref ra_vel, 0.125f, 500f);
 		}else {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // The game's hub on the object "game": states, the stage's run, the menus and the store's answers.
-public class game : MonoBehaviour {
+public partial class game : MonoBehaviour {
 	public Transform ptc_stars_prefab;
 	public Transform ptc_mailbox_prefab;
 	public Transform spend_coin_prefab;

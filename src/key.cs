@@ -5,7 +5,7 @@ public class key : MonoBehaviour {
     private float timer;
     public bool hud;
     public bool collected;
-    private GameManager _game;
+    private game _game;
     private game_data _gamedata;
     
     /// <summary>
@@ -22,7 +22,7 @@ public class key : MonoBehaviour {
     
 	void Start () {
         GameObject go_game = GameObject.Find("game");
-       if(go_game) _game = go_game.GetComponent<GameManager>();    
+       if(go_game) _game = go_game.GetComponent<game>();    
         
         _gamedata = game_data.Instance();
         
