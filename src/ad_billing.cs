@@ -50,6 +50,7 @@ public class ad_billing : MonoBehaviour {
 	{
 		//Initializing InApp Purchase Manager 
 		AndroidInAppPurchaseManager.instance.addEventListener("on_product_purchased", OnProductPurchased);
+		AndroidInAppPurchaseManager.instance.addEventListener("on_product_consumed", OnProductConsumed);
 		AndroidInAppPurchaseManager.instance.addEventListener("on_billing_setup_finished", OnBillingConnected);
 		
 		AndroidInAppPurchaseManager.instance.loadStore();

@@ -30,7 +30,7 @@ public class video_jukebox : MonoBehaviour {
         heyzap.on_video_failed = new video_network_heyzap.video_failed(on_video_failed);
 
         unityads.initialize();
-        unityads.on_video_started = new video_network_unityads.video_failed(on_video_started);
+        unityads.on_video_started = new video_network_unityads.video_started(on_video_started);
         unityads.on_video_finished = new video_network_unityads.video_finished(on_video_finished);
         unityads.on_video_failed = new video_network_unityads.video_failed(on_video_failed);
     }

@@ -10,7 +10,7 @@ public class ProgressTests {
 		Scene.fresh();
 		GameObject g = new GameObject("game");
 		g.AddComponent<language>();
-		g.AddComponent<game>();
+		g.AddComponent<game>().enabled = false; // its broadcasts' receiver; Start needs the whole scene
 		Host.Frame();
 		game_data d = game_data.Instance();
 		Assert.Equal("Not enough coins! Get more coins:", d.get_string("str_tip_4"));

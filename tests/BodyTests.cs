@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+// Job 12's rope and job 24's tap-driven body.
+[Collection("scene")]
+public class BodyTests {
+	[Fact]
+	public void rope_lays_its_nodes_from_the_pinned_first_and_gravity_pulls_them() {
+		Scene.fresh();
+		GameObject r = new GameObject("rope");
+		for (int i = 0; i < 4; i++) new GameObject("seg").transform.parent = r.transform;
+		r.AddComponent<rope>();
+		Host.Frame();
+		Vector3 end = r.transform.GetChild(3).localPosition;
+		Assert.Equal(Vector3.zero, r.transform.GetChild(0).localPosition);
+		Assert.InRange(end.x, 2.99f, 3.01f);
+		Assert.True(end.y < 0);
+		Host.Run(0.1f);
+		Assert.Equal(Vector3.zero, r.transform.GetChild(0).localPosition);
+	}
+
+	[Fact]
+	public void tap_sets_velocity_along_heading_and_spin_from_speed() {
+		Scene.fresh();
+		GameObject g = new GameObject("body");
+		g.transform.localRotation = Quaternion.Euler(0, 0, 90);
+		g.AddComponent<input>();
+		Rigidbody2D rb = g.AddComponent<Rigidbody2D>();
+		g.AddComponent<test>();
+		Host.Frame();
+		Assert.Equal(Vector2.zero, rb.velocity);
+		Host.Tap(new Vector2(100, 100));
+		Assert.Equal(0, rb.velocity.x, 3);
+		Assert.Equal(10, rb.velocity.y, 3);
+		Assert.Equal(100, rb.angularVelocity, 3);
+	}
+}

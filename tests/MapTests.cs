@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Job 6: a map file loads into two layers whose runs of tiles become quads with the right UVs.
+[Collection("scene")]
+public class MapTests {
+	[Fact]
+	public void map_file_becomes_two_layers_of_quads() {
+		Scene.fresh();
+		string dir = Path.Combine(Path.GetTempPath(), "mapres" + Guid.NewGuid());
+		Directory.CreateDirectory(Path.Combine(dir, "maps"));
+		Directory.CreateDirectory(Path.Combine(dir, "tiles", "IOS"));
+		File.WriteAllText(Path.Combine(dir, "tiles", "IOS", "t.png"), "");
+		File.WriteAllText(Path.Combine(dir, "tiles", "c_t.png"), "");
+		// 4x4, layer 0: tiles 1,2,3 in a row at (0,0); layer 1: tile 5 flipped in x at (1,2)
+		ushort[] data = new ushort[2 + 32];
+		data[0] = 4; data[1] = 4;
+		data[2] = 1; data[3] = 2; data[4] = 3;
+		data[2 + 16 + 1 + 2 * 4] = (ushort)(5 | napsmap._FLIP_X);
+		byte[] bytes = new byte[data.Length * 2];
+		Buffer.BlockCopy(data, 0, bytes, 0, bytes.Length);
+		File.WriteAllBytes(Path.Combine(dir, "maps", "m.bytes"), bytes);
+		Host.resources_folder = dir;
+
+		napsmap map = new GameObject("map").AddComponent<napsmap>();
+		map.tilemapWidth = 4; map.tilemapHeight = 4;
+		map.map_file = "m"; map.tile_file = "t";
+		map.Materials = new Material[] { new Material() };
+		Host.Frame();
+
+		Mesh a = map.transform.GetChild(0).GetComponent<MeshFilter>().mesh;
+		Mesh b = map.transform.GetChild(1).GetComponent<MeshFilter>().mesh;
+		float t = 1f / 16, bl = 0.0006f;
+		Assert.Equal(4, a.vertices.Length);
+		Assert.Equal(6, a.triangles.Length);
+		Assert.Equal(new Vector3(-1, 0.5f, 0), a.vertices[0]);
+		Assert.Equal(new Vector3(0.5f, 1, 0), a.vertices[3]);
+		Assert.Equal(new Vector2(t + bl, 1 - t + bl), a.uv[0]);
+		Assert.Equal(new Vector2(4 * t - bl, 1 - bl), a.uv[3]);
+		Assert.Equal(4, b.vertices.Length);
+		Assert.Equal(new Vector2(6 * t - bl, 1 - t + bl), b.uv[0]);
+		Assert.Equal(new Vector2(5 * t + bl, 1 - t + bl), b.uv[1]);
+		Assert.Equal(new Vector3(-0.5f, -0.5f, 0), b.vertices[0]);
+		Assert.Equal(5 | napsmap._FLIP_X, map.get_tile_at(1, 2, 1));
+		Directory.Delete(dir, true);
+	}
+}
