@@ -5,7 +5,6 @@ namespace UnityEngine {
 
 public sealed class Camera : Behaviour {
 	public float orthographicSize = 5;
-	public bool orthographic = true;
 	public float aspect => (float)Screen.width / Screen.height;
 	public static Camera main {
 		get { foreach (var c in Host.components) if (c is Camera cam && cam.enabled && !cam.destroyed && !cam.gameObject.prefab && cam.gameObject.activeInHierarchy) return cam; return null; }
@@ -76,11 +75,11 @@ public sealed class ParticleSystem : Component {
 }
 
 public sealed class Mesh : Object {
-	public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+	public Vector3[] vertices = new Vector3[0];
 	public Vector2[] uv = new Vector2[0];
 	public int[] triangles = new int[0];
 	public Color[] colors = new Color[0];
-	public void RecalculateNormals() { normals = new Vector3[vertices.Length]; Array.Fill(normals, new Vector3(0, 0, -1)); }
+	public void RecalculateNormals() { }
 	public void RecalculateBounds() { }
 	public void Optimize() { }
 }

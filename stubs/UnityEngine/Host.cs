@@ -30,7 +30,7 @@ public static class Host {
 	// one frame: Awake, Start, Update, LateUpdate, then the destroys; a script's exception is rethrown when the frame is over
 	public static void Frame() {
 		keys_now = keys_next; keys_next = new HashSet<KeyCode>();
-		Time.time += Time.deltaTime; Time.realtimeSinceStartup += step; Time.frameCount++;
+		Time.time += Time.deltaTime; Time.realtimeSinceStartup += step;
 		in_frame = true;
 		try {
 			var snap = components.ToArray();
@@ -41,7 +41,6 @@ public static class Host {
 			var d = doomed.ToArray(); doomed.Clear();
 			foreach (var o in d) Object.DestroyImmediate(o);
 			objects.RemoveAll(g => g.destroyed); components.RemoveAll(c => c.destroyed);
-			if (finger) touch.phase = TouchPhase.Stationary;
 		} finally { in_frame = false; }
 		if (failures.Count > 0) { var e = failures[0]; failures.Clear(); ExceptionDispatchInfo.Capture(e).Throw(); }
 	}
@@ -51,15 +50,15 @@ public static class Host {
 		foreach (var g in objects) g.destroyed = true;
 		foreach (var c in components) c.destroyed = true;
 		objects.Clear(); components.Clear(); doomed.Clear(); registered.Clear(); failures.Clear();
-		Time.time = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1; step = 1f / 60f;
+		Time.time = Time.realtimeSinceStartup = 0; Time.timeScale = 1; step = 1f / 60f;
 		finger = false; Input.mouse = Vector3.zero; keys_next.Clear(); keys_now.Clear();
 		PlayerPrefs.table.Clear(); _prefs_file = null;
 		SetScreen(800, 480); platform = RuntimePlatform.Android; resources_folder = default_resources;
 		last_url = null; quit = false; Random.rng = new System.Random(1);
 	}
 
-	public static void TouchDown(Vector2 screen) { finger = true; touch = new Touch { position = screen, phase = TouchPhase.Began }; }
-	public static void TouchMove(Vector2 screen) { touch.position = screen; touch.phase = TouchPhase.Moved; }
+	public static void TouchDown(Vector2 screen) { finger = true; touch.position = screen; }
+	public static void TouchMove(Vector2 screen) { touch.position = screen; }
 	public static void TouchUp() { finger = false; }
 	public static void Tap(Vector2 screen) { TouchDown(screen); Frame(); TouchUp(); Frame(); }
 	public static void PressKey(KeyCode k) { keys_next.Add(k); }

@@ -12,8 +12,6 @@ public struct Vector2 {
 	public static Vector2 zero => new Vector2(0, 0);
 	public static Vector2 one => new Vector2(1, 1);
 	public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
-	public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-	public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -32,7 +30,6 @@ public struct Vector2 {
 public struct Vector3 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3(float x, float y) : this(x, y, 0) { }
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public float sqrMagnitude => x * x + y * y + z * z;
 	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -44,9 +41,7 @@ public struct Vector3 {
 	public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -72,7 +67,6 @@ public struct Quaternion {
 	}
 	// Unity's order: around z, then x, then y
 	public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-	public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 	public static Quaternion Inverse(Quaternion q) { q = q.fix; float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w; return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
 	public Vector3 eulerAngles {
 		get {
@@ -83,7 +77,6 @@ public struct Quaternion {
 			else { ey = (float)Math.Atan2(-r.z, r.x); ez = 0; }
 			return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360), Mathf.Repeat(ey * Mathf.Rad2Deg, 360), Mathf.Repeat(ez * Mathf.Rad2Deg, 360));
 		}
-		set { this = Euler(value); }
 	}
 	public Vector3 ToEuler() => eulerAngles * Mathf.Deg2Rad;
 	public static Quaternion operator *(Quaternion a, Quaternion b) {
@@ -104,8 +97,6 @@ public struct Color {
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color(float r, float g, float b) : this(r, g, b, 1) { }
 	public static Color white => new Color(1, 1, 1, 1);
-	public static Color black => new Color(0, 0, 0, 1);
-	public static Color clear => new Color(0, 0, 0, 0);
 	public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 }
 
@@ -116,24 +107,15 @@ public static class Mathf {
 	public static float Sin(float f) => (float)Math.Sin(f);
 	public static float Cos(float f) => (float)Math.Cos(f);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float Sqrt(float f) => (float)Math.Sqrt(f);
 	public static float Min(float a, float b) => Math.Min(a, b);
 	public static float Max(float a, float b) => Math.Max(a, b);
-	public static int Min(int a, int b) => Math.Min(a, b);
-	public static int Max(int a, int b) => Math.Max(a, b);
 	public static float Floor(float f) => (float)Math.Floor(f);
 	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 	public static float Clamp(float v, float a, float b) => v < a ? a : v > b ? b : v;
-	public static int Clamp(int v, int a, int b) => v < a ? a : v > b ? b : v;
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
-	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	public static float Repeat(float t, float l) => Clamp(t - Floor(t / l) * l, 0, l);
-	public static float PingPong(float t, float l) { t = Repeat(t, l * 2); return l - Abs(t - l); }
-	public static float MoveTowards(float c, float t, float d) => Abs(t - c) <= d ? t : c + Math.Sign(t - c) * d;
 	public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return to * t + from * (1 - t); }
 	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime) => SmoothDamp(current, target, ref vel, smoothTime, Infinity, Time.deltaTime);
-	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
 	// Unity's critically damped spring
 	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime, float maxSpeed, float dt) {
 		if (dt <= 0) return current;
@@ -153,7 +135,5 @@ public static class Mathf {
 public static class Random {
 	internal static System.Random rng = new System.Random(1);
 	public static float value => (float)rng.NextDouble();
-	public static float Range(float a, float b) => a + (b - a) * value;
-	public static int Range(int a, int b) => a >= b ? a : rng.Next(a, b);
 }
 }

@@ -19,9 +19,7 @@ public class Object {
 	public override string ToString() => name;
 	internal Object copy() => (Object)MemberwiseClone();
 
-	public static Object Instantiate(Object o) => clone(o, null);
-	public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => clone(o, t => { t.localPosition = pos; t.localRotation = rot; });
-	public static T Instantiate<T>(T o) where T : Object => (T)clone(o, null);
+	public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => clone(o, pos, rot);
 	public static void Destroy(Object o) { if (alive(o)) Host.doomed.Add(o); }
 	public static void DestroyImmediate(Object o) {
 		if (!alive(o)) return;
@@ -36,14 +34,14 @@ public class Object {
 	}
 
 	// clones a GameObject hierarchy (or a Component's), repointing references inside it at the clones
-	static Object clone(Object o, Action<Transform> place) {
+	static Object clone(Object o, Vector3 pos, Quaternion rot) {
 		GameObject src = o as GameObject ?? (o as Component)?.gameObject;
 		if (src == null) return o.copy();
 		var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 		var made = new List<Component>();
 		GameObject root = copy_go(src, map, made);
 		root.name = src.name + "(Clone)";
-		place?.Invoke(root.transform);
+		root.transform.localPosition = pos; root.transform.localRotation = rot;
 		foreach (var c in made) {
 			if (c is Transform) continue;
 			for (Type t = c.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -101,15 +99,13 @@ public sealed class GameObject : Object {
 		return null;
 	}
 	public T GetComponent<T>() { foreach (var c in comps) if (c is T t && !c.destroyed) return t; return default; }
-	public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); gather(l, includeInactive); return l.ToArray(); }
 	void gather<T>(List<T> l, bool inactive) {
 		if (!inactive && !activeInHierarchy) return;
 		foreach (var c in comps) if (c is T t) l.Add(t);
 		foreach (var ch in transform.children) ch.gameObject.gather(l, inactive);
 	}
-	public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-	public Component AddComponent(Type type) { var c = add(type); if (activeInHierarchy && !prefab) Host.wake(c); return c; }
+	public T AddComponent<T>() where T : Component { var c = add(typeof(T)); if (activeInHierarchy && !prefab) Host.wake(c); return (T)c; }
 	Component add(Type type) {
 		var c = (Component)Activator.CreateInstance(type, true);
 		c.gameObject = this; comps.Add(c); Host.components.Add(c);
@@ -138,7 +134,6 @@ public class Component : Object {
 	public override string name { get => gameObject.name; set => gameObject.name = value; }
 	internal virtual void cloned() { }
 	public T GetComponent<T>() => gameObject.GetComponent<T>();
-	public Component GetComponent(Type type) => gameObject.GetComponent(type);
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 	public void SendMessage(string method, object value = null) => gameObject.SendMessage(method, value);
 	public void BroadcastMessage(string method, object value = null) => gameObject.BroadcastMessage(method, value);

@@ -8,21 +8,12 @@ public static class Time {
 	public static float deltaTime => Host.step * timeScale;
 	public static float time { get; internal set; }
 	public static float realtimeSinceStartup { get; internal set; }
-	public static int frameCount { get; internal set; }
 }
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-public struct Touch {
-	public int fingerId;
-	public Vector2 position;
-	public TouchPhase phase;
-}
+public struct Touch { public Vector2 position; }
 
 public enum KeyCode {
-	None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-	Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-	A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-	UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
+	None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32
 }
 
 // on desktop platforms a touch is the mouse; elsewhere it is a touch (and, as in Unity, also mouse button 0)
@@ -34,7 +25,6 @@ public static class Input {
 	public static Vector3 mousePosition { get { if (Host.finger) mouse = Host.touch.position; return mouse; } }
 	public static int touchCount => Host.finger && !desktop ? 1 : 0;
 	public static Touch[] touches => touchCount > 0 ? new[] { Host.touch } : new Touch[0];
-	public static Touch GetTouch(int i) => touches[i];
 	public static bool GetKeyDown(KeyCode k) => Host.keys_now.Contains(k);
 }
 

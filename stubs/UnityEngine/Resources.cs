@@ -37,14 +37,10 @@ public static class PlayerPrefs {
 	public static void SetInt(string key, int v) { table[key] = v; }
 	public static float GetFloat(string key, float def = 0) => table.TryGetValue(key, out var v) && v is float f ? f : def;
 	public static void SetFloat(string key, float v) { table[key] = v; }
-	public static string GetString(string key, string def = "") => table.TryGetValue(key, out var v) && v is string s ? s : def;
-	public static void SetString(string key, string v) { table[key] = v; }
-	public static bool HasKey(string key) => table.ContainsKey(key);
-	public static void DeleteAll() { table.Clear(); }
 	public static void Save() {
 		if (Host.prefs_file == null) return;
 		var d = new Dictionary<string, string[]>();
-		foreach (var kv in table) d[kv.Key] = new[] { kv.Value is int ? "i" : kv.Value is float ? "f" : "s", System.Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture) };
+		foreach (var kv in table) d[kv.Key] = new[] { kv.Value is int ? "i" : "f", System.Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture) };
 		File.WriteAllText(Host.prefs_file, JsonSerializer.Serialize(d));
 	}
 	internal static void load() {
@@ -52,7 +48,7 @@ public static class PlayerPrefs {
 		table.Clear();
 		var inv = System.Globalization.CultureInfo.InvariantCulture;
 		foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Host.prefs_file)))
-			table[kv.Key] = kv.Value[0] == "i" ? int.Parse(kv.Value[1], inv) : kv.Value[0] == "f" ? float.Parse(kv.Value[1], inv) : (object)kv.Value[1];
+			table[kv.Key] = kv.Value[0] == "i" ? int.Parse(kv.Value[1], inv) : (object)float.Parse(kv.Value[1], inv);
 	}
 }
 }
