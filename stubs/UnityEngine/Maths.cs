@@ -116,6 +116,7 @@ public static class Mathf {
 	public static float Repeat(float t, float l) => Clamp(t - Floor(t / l) * l, 0, l);
 	public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return to * t + from * (1 - t); }
 	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime) => SmoothDamp(current, target, ref vel, smoothTime, Infinity, Time.deltaTime);
+	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
 	// Unity's critically damped spring
 	public static float SmoothDamp(float current, float target, ref float vel, float smoothTime, float maxSpeed, float dt) {
 		if (dt <= 0) return current;
