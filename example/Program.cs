@@ -48,9 +48,8 @@ static class Program {
 		if(g.get_game_state() == 10) {
 			Console.WriteLine("world map");
 			run(1);
-			Transform b = GameObject.Find("hud").transform.Find("level_selection/level0/tab/stage0/button");
 			Console.WriteLine("tap on stage 1 of world 0");
-			tap(Host.WorldToScreen(b.position));
+			tap(Host.WorldToScreen(GameObject.Find("hud").transform.Find("level_selection/level0/tab/stage0/button").position));
 		} else
 			Console.WriteLine("first start: straight into stage 1 of world 0, with the first tip");
 		Console.WriteLine("stage " + d.get_stage_name() + ": " + d.num_mails + " mails, " + d.num_coins + " coins");
@@ -69,6 +68,26 @@ static class Program {
 		tap(centre, 0.25f);
 		until(() => g.get_game_state() != 1, 8);
 		run(2);
+		if(g.get_game_state() != 11)
+			return;
+		Console.WriteLine("tap: continue to the map");
+		Transform hud = GameObject.Find("hud").transform;
+		tap(Host.WorldToScreen(hud.Find("stage_results/continue").position));
+		run(1);
+		Console.WriteLine("tap on stage 2 of world 0, take off and hold too long: the broom stalls");
+		tap(Host.WorldToScreen(hud.Find("level_selection/level0/tab/stage1/button").position));
+		run(1.5f);
+		tap(centre);
+		run(0.5f);
+		tap(centre, 1.5f);
+		until(() => g.get_game_state() != 1, 6);
+		if(g.get_game_state() != 999)
+			return;
+		Console.WriteLine("crashed: retries " + d.get_retries());
+		run(2);
+		Console.WriteLine("tap: retry");
+		tap(Host.WorldToScreen(hud.Find("retry_ask/retry").position));
+		run(1);
 		Console.WriteLine("end: state " + g.get_game_state() + ", stars " + d.count_stars() + ", coins " + d.coins + ", mails delivered " + d.total_mails_delivered());
 	}
 }

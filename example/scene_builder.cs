@@ -42,8 +42,8 @@ public static class scene_builder {
 	// A hidden dialog below the screen with two buttons.
 	static Transform dialog(Transform hud, string name, string a, int ida, string b, int idb) {
 		Transform d = obj(name, hud, 0, -8).transform;
-		button(a, d, ida, 0, -2, -3.25f);
-		button(b, d, idb, 0, 2, -3.25f);
+		button(a, d, ida, 0, -2, -2.5f);
+		button(b, d, idb, 0, 2, -2.5f);
 		return off(d.gameObject);
 	}
 	static Transform particles(string name) {
@@ -220,9 +220,9 @@ public static class scene_builder {
 
 		// Dialogs.
 		Transform retry = dialog(h, "retry_ask", "restart", 29, "retry", 26);
-		GameObject hb = button("hourglass", retry, 33, 0, 0, -3.25f).gameObject;
+		GameObject hb = button("hourglass", retry, 33, 0, 0, -2.5f).gameObject;
 		text("name_s", text("name", hb.transform).transform);
-		button("video_hourglass", retry, 34, 0, 0, -3.25f);
+		button("video_hourglass", retry, 34, 0, 0, -2.5f);
 		dialog(h, "exit_ask", "yes", 37, "no", 38);
 		off(obj("tip_ask", h, 0, -8));
 		Transform pay = dialog(h, "pay_ask", "buy", 35, "free", 36);
@@ -236,13 +236,13 @@ public static class scene_builder {
 			obj("star" + i, sr.transform, i*2 - 4, 1).AddComponent<stage_star>().ptc_prefab = stars_ptc;
 		text("mails", sr.transform, -2, -1);
 		text("coins", sr.transform, 2, -1);
-		button("continue", sr.transform, 43, 0, 0, -3.25f);
+		button("continue", sr.transform, 43, 0, 0, -2.5f);
 		off(sr);
 		GameObject er = obj("end_results", h);
 		er.AddComponent<end_results>();
 		text("stars", er.transform, 0, 1);
 		obj("witch", er.transform, 0, 3).AddComponent<witch_end>();
-		button("continue", er.transform, 43, 0, 0, -3.25f);
+		button("continue", er.transform, 43, 0, 0, -2.5f);
 		off(er);
 		GameObject sh = obj("shop_show", h);
 		sh.AddComponent<shop>();

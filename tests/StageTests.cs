@@ -40,17 +40,9 @@ public class StageTests {
 		Host.Frame();
 		g = go.GetComponent<game>();
 		c = GameObject.Find("plane").GetComponent<control>();
-		d.first_time = false;
-		g.startup();
-		Host.Run(0.3f);
-		d.levels[lv].stages[st].locked = 0;
-		click(100 + st, lv);
-		Host.Frame();
-		map = g.get_level_map();
+		map = g.levels[lv].GetChild(st).GetComponent<stage>().map;
 		for (int i = map.childCount - 1; i >= 0; i--)
-			if (!map.GetChild(i).name.Contains("layer")) Object.DestroyImmediate(map.GetChild(i).gameObject);
-		napsmap m = g.get_map();
-		m.create(m.tilemapWidth, m.tilemapHeight, null);
+			Object.DestroyImmediate(map.GetChild(i).gameObject);
 		add("hangar0", 0, 2);
 		add("mail", 4).gameObject.AddComponent<mail>();
 		Transform b = add("mailbox", 6);
@@ -67,8 +59,27 @@ public class StageTests {
 		t.tile_set = 1;
 		add("water", 28, 2).gameObject.AddComponent<water_surface>();
 		add("hangar2", 40, 2);
+		d.first_time = false;
+		g.startup();
+		Host.Run(0.3f);
+		d.levels[lv].stages[st].locked = 0;
 		click(100 + st, lv);
 		Host.Frame();
+		napsmap m = g.get_map();
+		m.create(m.tilemapWidth, m.tilemapHeight, null);
+	}
+
+	[Fact]
+	public void zz_debug() {
+		Scene.fresh();
+		start(0, 1);
+		System.Console.WriteLine("DBG state " + g.get_game_state() + " lv " + d.current_level + " st " + d.current_stage + " mails " + g.get_n_mails() + " map " + map.name + " parent " + map.parent.name + " active " + map.gameObject.activeSelf + " stageact " + map.parent.gameObject.activeSelf);
+		levelselection ls = GameObject.Find("hud").transform.FindChild("level_selection").GetComponent<levelselection>();
+		System.Console.WriteLine("DBG lock " + ls.locked + " " + ls.lock_time + " kids " + map.childCount);
+		Transform m = obj("mail");
+		System.Console.WriteLine("DBG mail " + m.position + " plane " + c.get_pos() + " st " + c.get_state());
+		land(m);
+		System.Console.WriteLine("DBG mail " + m.position + " plane " + c.get_pos() + " st " + c.get_state() + " tmp " + d.mails_delivered() + " coll " + m.GetComponent<mail>().collected);
 	}
 
 	[Fact]
