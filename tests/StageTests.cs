@@ -70,19 +70,6 @@ public class StageTests {
 	}
 
 	[Fact]
-	public void zz_debug() {
-		Scene.fresh();
-		start(0, 1);
-		System.Console.WriteLine("DBG state " + g.get_game_state() + " lv " + d.current_level + " st " + d.current_stage + " mails " + g.get_n_mails() + " map " + map.name + " parent " + map.parent.name + " active " + map.gameObject.activeSelf + " stageact " + map.parent.gameObject.activeSelf);
-		levelselection ls = GameObject.Find("hud").transform.FindChild("level_selection").GetComponent<levelselection>();
-		System.Console.WriteLine("DBG lock " + ls.locked + " " + ls.lock_time + " kids " + map.childCount);
-		Transform m = obj("mail");
-		System.Console.WriteLine("DBG mail " + m.position + " plane " + c.get_pos() + " st " + c.get_state());
-		land(m);
-		System.Console.WriteLine("DBG mail " + m.position + " plane " + c.get_pos() + " st " + c.get_state() + " tmp " + d.mails_delivered() + " coll " + m.GetComponent<mail>().collected);
-	}
-
-	[Fact]
 	public void mail_picked_up_and_delivered_is_saved_and_greyed_next_start() {
 		Scene.fresh();
 		string file = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".prefs");
@@ -220,9 +207,8 @@ public class StageTests {
 		}
 		start(0, 1);
 		napsmap m = g.get_map();
-		m.load_tile_file("a", 0);
 		m.load_tile_file("b", 1);
-		m.assign_tiles(0);
+		m.assign_tiles(t1, t1);
 		fly(obj("trigger").position);
 		Assert.True(hud("teleport").activeSelf);
 		Assert.Same(t1, m.get_tex_tiles());

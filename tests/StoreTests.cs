@@ -31,6 +31,7 @@ public class StoreTests {
 		AndroidInAppPurchaseManager.prices[g.skus[0]] = "0,99 €";
 		AndroidInventory.owned.Add(g.skus[13]);
 		Host.Run(0.2f);
+		AndroidInventory.owned.Clear(); // a restore saves, which would end other tests' first start
 		game_data d = game_data.Instance();
 		Assert.Equal(g.skus, d.products_list.Select(p => p.SKU));
 		Assert.Equal(1, d.air);
