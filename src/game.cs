@@ -206,6 +206,14 @@ public partial class game : MonoBehaviour {
 		}
 	}
 
+	void show_achievements() {
+		GooglePlayManager.instance.ShowAchievementsUI();
+	}
+
+	public int get_checkpoint_id(int hangar) { return hangar; }
+
+	public void cutscene_off() { }
+
 	// Once per link, a visit earns 25 coins.
 	void reward_link(string url, int bit) {
 		Application.OpenURL(url);

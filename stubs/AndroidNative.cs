@@ -169,4 +169,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	public GPLeaderBoard GetLeaderBoard(string id) { return id != null && boards.TryGetValue(id, out GPLeaderBoard b) ? b : null; }
 
 	public GooglePlayerTemplate GetPlayerById(string id) { return id != null && players.TryGetValue(id, out GooglePlayerTemplate p) ? p : null; }
+
+	// No Google Play screen can be shown here.
+	public void ShowAchievementsUI() { Debug.Log("Google Play: achievements"); }
 }
