@@ -4,7 +4,7 @@ using UnityEngine;
 // counters, and "hud" under it), "title" (holding "front"), "oxy", the seven levels of ten stages, "picker".
 public static class scene_builder {
 	static readonly string[] worlds = {"Meadows", "Forest", "Lake", "Caves", "Mountains", "Clouds", "Castle"};
-	public static readonly string[] skus = {"coins_25", "coins_50", "coins_100", "coins_500", "hourglasses_25", "hourglasses_50",
+	static readonly string[] skus = {"coins_25", "coins_50", "coins_100", "coins_500", "hourglasses_25", "hourglasses_50",
 		"hourglasses_100", "hourglasses_500", "no_ads", "magnet", "compass", "chest", "enemy", "air"};
 
 	// Every object is a sprite: a renderer at a local point and scale.
