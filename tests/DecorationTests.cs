@@ -88,4 +88,21 @@ public class DecorationTests {
 		Host.Run(0.3f);
 		Assert.Null(GameObject.Find("we"));
 	}
+
+	[Fact]
+	public void zaki_waits_for_the_first_tap_then_flies_off_and_destroys_itself() {
+		Scene.fresh();
+		game g = scene_builder.build().GetComponent<game>();
+		Host.Frame();
+		g.startup();
+		Transform z = g.get_level_map().FindChild("zaki");
+		Vector3 p = z.localPosition;
+		Host.Run(1f);
+		Assert.Equal(p, z.localPosition);
+		Host.Tap(new Vector2(400, 240));
+		Host.Run(1.5f);
+		Assert.InRange(z.localPosition.x, p.x + 14.7f, p.x + 15.3f);
+		Host.Run(3f);
+		Assert.False(z);
+	}
 }
