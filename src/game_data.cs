@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("tests")]
-
 /// <summary>
 /// The progress (seven levels of ten stages), the language strings and the session values.
 /// </summary>
