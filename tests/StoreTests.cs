@@ -14,6 +14,7 @@ public class StoreTests {
 		void video_completed(int c) { note("video_completed " + c); }
 		void video_failed(int c) { note("video_failed " + c); }
 		void video_ad_watched(bool w) { note("video_ad_watched " + w); }
+		void rate_remind() { note("rate_remind"); }
 	}
 
 	static game start() {
@@ -113,5 +114,16 @@ public class StoreTests {
 		(game g, listener l) = video_scene();
 		g.GetComponent<ad_adcolony>().jukebox_show_video();
 		Assert.Equal(new[] { "music_stop 0 False", "video_ad_watched True 1 False" }, l.log);
+	}
+
+	[Fact]
+	public void the_rating_popup_answer_is_broadcast() {
+		game g = start();
+		listener l = g.gameObject.AddComponent<listener>();
+		AndroidRateUsPopUp.answer = AndroidDialogResult.REMIND;
+		g.GetComponent<ad_billing>().ask_rating(new[] { "t", "m", "u", "y", "l", "n" });
+		Host.Frame();
+		AndroidRateUsPopUp.answer = AndroidDialogResult.CLOSED;
+		Assert.Contains(l.log, e => e.StartsWith("rate_remind"));
 	}
 }
