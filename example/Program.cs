@@ -9,7 +9,6 @@ static class Program {
 	static game_data d;
 	static float next;
 
-	static int bits(int m) { int n = 0; for(; m != 0; m >>= 1) n += m & 1; return n; }
 
 	static void frame() {
 		Host.Frame();
@@ -18,8 +17,8 @@ static class Program {
 		next += 1;
 		Vector3 p = g.get_plane_pos();
 		Console.WriteLine($"{Time.realtimeSinceStartup,4:0}s  state {g.get_game_state(),3}  broom {g.get_plane_state()} at ({p.x,5:0.0},{p.y,4:0.0})  " +
-			$"distance {g.get_distance(),4:0.0}  mails carried {bits(d.mails_delivered())} delivered {d.stage_mails_collected()}/{d.num_mails}  " +
-			$"coins {d.coins} (+{bits(d.coins_collected())} found)");
+			$"distance {g.get_distance(),4:0.0}  mails carried {game_data.bits(d.mails_delivered())} delivered {d.stage_mails_collected()}/{d.num_mails}  " +
+			$"coins {d.coins} (+{game_data.bits(d.coins_collected())} found)");
 	}
 	static void run(float s) { for(float t = 0; t < s - Host.step/2; t += Host.step) frame(); }
 	static void until(Func<bool> done, float max) { for(float t = 0; t < max && !done(); t += Host.step) frame(); }

@@ -243,7 +243,6 @@ public class game : MonoBehaviour {
 		return _plane;
 	}
 	stage_data cur_stage() { return _gamedata.levels[_gamedata.current_level].stages[_gamedata.current_stage]; }
-	static int bits(int m) { int n = 0; for(; m != 0; m >>= 1) n += m & 1; return n; }
 
 	public Transform get_level_map() { return levels[_gamedata.current_level].GetChild(_gamedata.current_stage).GetComponent<stage>().map; }
 	public napsmap get_map() { return get_level_map().GetComponent<napsmap>(); }
@@ -312,7 +311,7 @@ public class game : MonoBehaviour {
 			if(m.GetChild(i).name.Contains("hangar")) hangars.Add(m.GetChild(i));
 		_gamedata.num_mails = mails.Length;
 		_gamedata.num_coins = coins.Length;
-		_gamedata.stars = bits((byte)s.stars);
+		_gamedata.stars = game_data.bits((byte)s.stars);
 		s.tmp_mails_delivered = s.tmp_coins_collected = s.tmp_keys_collected = 0;
 		reset_pickups(s);
 		foreach(mailbox b in m.GetComponentsInChildren<mailbox>(true)) b.reset();
@@ -515,8 +514,8 @@ public class game : MonoBehaviour {
 		if(s.mails_delivered == (1 << mails.Length) - 1) st |= 2;
 		if((s.coins_collected | s.tmp_coins_collected) == (1 << coins.Length) - 1) st |= 4;
 		s.stars = (byte)((byte)s.stars | st);
-		_gamedata.stars = bits((byte)s.stars);
-		_gamedata.coins += bits(s.tmp_coins_collected & ~s.coins_collected);
+		_gamedata.stars = game_data.bits((byte)s.stars);
+		_gamedata.coins += game_data.bits(s.tmp_coins_collected & ~s.coins_collected);
 		s.coins_collected |= s.tmp_coins_collected;
 		s.keys_collected |= s.tmp_keys_collected;
 		hud.coins_assign();

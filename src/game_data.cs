@@ -63,7 +63,7 @@ public class game_data
 		return levels[current_level].stages[current_stage];
 	}
 
-	static int bits(int m)
+	public static int bits(int m)
 	{
 		int n = 0;
 		for (; m != 0; m >>= 1)
