@@ -281,6 +281,7 @@ public class time_moment
 	public short landed_parent; 
 
 	public short tileset;
+	public float[] flight;
 
     public time_moment()
     {

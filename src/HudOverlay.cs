@@ -719,6 +719,7 @@ public class HudOverlay: MonoBehaviour {
 	}
 	
 	public void shop_on() {
+		level_selection_off();
 		shop_show.gameObject.SetActive(true);
 		shop.gameObject.GetComponent<floating_button>().down = true;
 	}
@@ -728,6 +729,7 @@ public class HudOverlay: MonoBehaviour {
 	}
 	
 	public void hiscores_on() {
+		level_selection_off();
 		cup.gameObject.SetActive(true);
 		hiscores_table.gameObject.SetActive(true);
 		hiscores_table.gameObject.BroadcastMessage("reset_pos");

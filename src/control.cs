@@ -47,6 +47,14 @@ public class control : MonoBehaviour {
 		pose();
 	}
 
+	// The flight's inner values, kept by the time machine so that a restored moment goes on as it went on then.
+	public float[] get_flight() { return new float[] { angle, spd, spd_v, w, wmax, wmax_v, sink, sink_v, timer, taps, phase }; }
+	public void set_flight(float[] f) {
+		angle = f[0]; spd = f[1]; spd_v = f[2]; w = f[3]; wmax = f[4]; wmax_v = f[5];
+		sink = f[6]; sink_v = f[7]; timer = f[8]; taps = (int)f[9]; phase = (int)f[10];
+		pose();
+	}
+
 	public void takeoff() {
 		state = 0;
 		timer = wmax = 0;

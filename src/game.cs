@@ -22,6 +22,7 @@ public class game : MonoBehaviour {
 	private bool paused = false;
 	private bool taptap = false;
 	private int buy_level;
+	private bool scroll_map;
 
 	void Start () {
 		_gamedata = game_data.Instance();
@@ -53,7 +54,7 @@ public class game : MonoBehaviour {
 		paused = false;
 		hud.keys_on();
 		hud.level_selection_on();
-		hud.complete_stage();
+		scroll_map = true;
 		if(_gamedata.first_time) {
 			start_stage(0, 0);
 			hud.tip_first_on();
@@ -88,6 +89,14 @@ public class game : MonoBehaviour {
 	}
 
 	void Update () {
+		// After the title the white fades back out, as the title's own fade does.
+		if(game_state != 0 && _gamedata.fade_white > 0)
+			_gamedata.fade_white = Mathf.Max(0, _gamedata.fade_white - Time.deltaTime*3f);
+		// The map stands on the new stage once its frames have started and know their stages.
+		if(scroll_map) {
+			scroll_map = false;
+			hud.complete_stage();
+		}
 		if((game_state == 10 || game_state == 1) && Input.GetKeyDown(KeyCode.Escape))
 			hud.exit_ask_on();
 		if(game_state == 1 || game_state == 999) {
@@ -175,7 +184,7 @@ public class game : MonoBehaviour {
 				game_state = 10;
 				hud.keys_on();
 				hud.level_selection_on();
-				hud.complete_stage();
+				scroll_map = true;
 			}
 			break;
 		case 44:
@@ -423,6 +432,7 @@ public class game : MonoBehaviour {
 		last_plane_state = ps;
 		if(ps == 3 && bubble >= 0) land_at(bubbles[bubble].transform.position);
 		distance += get_speed() * dt;
+		_gamedata.total_broom_used += get_speed() * dt;
 		int h = hangar_at(p);
 		if(h >= 0 && h != inside_hangar && ps != 3) land_hangar(h);
 		inside_hangar = h;
@@ -457,9 +467,11 @@ public class game : MonoBehaviour {
 		t.landed_hangar = (short)_gamedata.current_hangar;
 		t.landed_parent = (short)bubble;
 		t.tileset = (short)tile_set;
+		t.flight = ctl().get_flight();
 		moments.Add(t);
 		while(play_time - moments[0].time > 3) moments.RemoveAt(0);
 		_gamedata.time_machine_time = play_time - moments[0].time;
+		if(_gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f) hud.hourglass_on(); else hud.hourglass_off();
 	}
 
 	// The plane runs back through the moments for a second behind the time warp, then the oldest is restored.
@@ -484,8 +496,8 @@ public class game : MonoBehaviour {
 			new_tile_set = m.tileset;
 			change_tile_set();
 		}
-		Vector3 r = m.rot * Vector3.right;
-		ctl().place(m.pos, Mathf.Atan2(r.y, r.x * m.verse) * Mathf.Rad2Deg, m.plane_state == 3 ? 0 : ctl().GetComponent<plane_parameters>().max_spd, m.plane_state);
+		ctl().place(m.pos, 0, 0, m.plane_state);
+		ctl().set_flight(m.flight);
 		last_plane_state = m.plane_state;
 		inside_hangar = hangar_at(m.pos);
 		moments.Clear();
@@ -565,7 +577,7 @@ public class game : MonoBehaviour {
 			start_stage(_gamedata.current_level, _gamedata.current_stage);
 			break;
 		case 33:
-			if(_gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f && rewind_time < 0) {
+			if(_gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f && rewind_time < 0 && (game_state == 1 && !paused || game_state == 999)) {
 				_gamedata.hourglasses--;
 				_gamedata.save();
 				hud.retry_ask_off();

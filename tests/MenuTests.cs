@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -17,8 +19,9 @@ public class MenuTests {
 	}
 
 	// Saved progress, so the title leads to the map.
-	static void to_map(int coins) {
+	static void to_map(int coins, string file = null) {
 		Scene.fresh();
+		Host.prefs_file = file;
 		d.coins = coins;
 		d.total_retries = 3;
 		d.save();
@@ -33,12 +36,28 @@ public class MenuTests {
 
 	[Fact]
 	public void title_shows_saved_counters_and_a_tap_after_the_lock_reaches_the_map() {
-		to_map(7);
+		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+		to_map(7, file);
 		Assert.Equal(10, g.get_game_state());
 		Assert.Equal("7", Camera.main.transform.FindChild("coins").FindChild("num").GetComponent<TextMesh>().text);
 		Assert.Equal("3", Camera.main.transform.FindChild("retries").FindChild("num").GetComponent<TextMesh>().text);
 		Assert.True(hud("level_selection").gameObject.activeSelf);
 		Assert.False(GameObject.Find("front"));
+		Assert.Equal(0f, d.fade_white);
+
+		// A flight to the mailbox saves the distance flown, and the next title shows it.
+		tap(hud("level_selection").FindChild("level0").FindChild("tab").FindChild("stage0").FindChild("button"));
+		Host.Run(1f);
+		Host.Tap(new Vector2(400, 240));
+		Host.Run(3f);
+		Assert.Equal(1, d.stage_mails_collected());
+		float flown = d.total_broom_used;
+		Scene.fresh();
+		Host.prefs_file = file;
+		scene_builder.build();
+		Host.Frame();
+		File.Delete(file);
+		Assert.InRange(int.Parse(Camera.main.transform.FindChild("distance").FindChild("num").GetComponent<TextMesh>().text), 10, flown);
 	}
 
 	[Fact]
@@ -56,6 +75,7 @@ public class MenuTests {
 		to_map(0);
 		Transform ls = hud("level_selection");
 		float x0 = ls.localPosition.x;
+		Assert.Equal(-ls.GetComponent<levelselection>().get_stage_position(0, d.find_new_stage(0)), x0, 2);
 		Host.TouchDown(new Vector2(700, 300));
 		for(int i = 0; i < 30; i++) { Host.TouchMove(new Vector2(700 - i * 20, 300)); Host.Frame(); }
 		Host.TouchUp();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -178,10 +179,16 @@ public class StageTests {
 		Scene.fresh();
 		start(0, 1);
 		d.hourglasses = 1;
-		fly(obj("hangar0").position + new Vector3(0, 10, 0));
-		Host.Run(1);
-		Vector3 back = c.get_pos();
-		Host.Run(2.95f);
+		// The broom stalls high above the start and recovers; the HUD hourglass shows once 1.25 s is kept.
+		c.place(obj("hangar0").position + new Vector3(0, 12, 0), 85, 0, 2);
+		List<Vector3> path = new List<Vector3>();
+		for (int i = 0; i < 237; i++) {
+			Host.Frame();
+			path.Add(c.get_pos());
+			if (i == 60) Assert.False(hud("hourglass").activeSelf);
+		}
+		Vector3 back = path[59];
+		Assert.True(hud("hourglass").activeSelf);
 		land(obj("coin"));
 		fly(solid_tile());
 		Assert.Equal(999, g.get_game_state());
@@ -193,6 +200,10 @@ public class StageTests {
 		Assert.Equal(1, g.get_game_state());
 		Assert.False(hud("timewarp").GetComponent<Renderer>().enabled);
 		Assert.InRange((c.get_pos() - back).magnitude, 0f, 0.6f);
+		// The restored stall goes on as it went on then.
+		int k = path.FindIndex(p => (p - c.get_pos()).magnitude < 0.001f);
+		Host.Run(1);
+		Assert.InRange((c.get_pos() - path[k + 60]).magnitude, 0f, 0.01f);
 		Assert.Equal(0, d.coins_collected());
 		Assert.False(obj("coin").GetComponent<CoinPickup>().collected);
 	}

@@ -38,8 +38,10 @@ public class StoreTests {
 		Assert.Equal(1, d.air);
 		Assert.Equal(0, d.magnet);
 
+		g.get_hud().level_selection_on();
 		g.SendMessage("button_click", new[] { 18, 0 });
 		Host.Run(0.1f);
+		Assert.False(hud("level_selection").gameObject.activeSelf);
 		set_price p25 = hud("shop_show").GetComponentsInChildren<set_price>(true).First(s => s.android_sku == g.skus[0]);
 		Assert.Equal("0,99 €", p25.transform.FindChild("price").GetComponent<TextMesh>().text);
 		Assert.True(hud("shop_show").FindChild("air").GetComponent<floating_button>().locked);
