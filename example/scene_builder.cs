@@ -39,11 +39,11 @@ public static class scene_builder {
 		b.gameObject.AddComponent<set_price>().android_sku = skus[sku];
 		text("price", b.transform, 0, -0.8f);
 	}
-	// A hidden dialog below the screen with two buttons.
-	static Transform dialog(Transform hud, string name, string a, int ida, string b, int idb) {
-		Transform d = obj(name, hud, 0, -8).transform;
-		button(a, d, ida, 0, -2, -2.5f);
-		button(b, d, idb, 0, 2, -2.5f);
+	// A hidden dialog with two buttons, below the screen (the HUD slides it up) or where it shows (y 0).
+	static Transform dialog(Transform hud, string name, string a, int ida, string b, int idb, float y = -8, float x = 2) {
+		Transform d = obj(name, hud, 0, y).transform;
+		button(a, d, ida, 0, -x, -2.75f);
+		button(b, d, idb, 0, x, -2.75f);
 		return off(d.gameObject);
 	}
 	static Transform particles(string name) {
@@ -56,7 +56,7 @@ public static class scene_builder {
 		GameObject g = obj(name, hud);
 		g.AddComponent<input>();
 		tip t = g.AddComponent<tip>();
-		obj("tab", g.transform, 0, 0, 8, 5);
+		obj("tab", g.transform, 0, 1, 8, 3);
 		text("name", g.transform, 0, 1.5f);
 		obj("item", g.transform, 0, 0.5f);
 		off(g);
@@ -78,6 +78,7 @@ public static class scene_builder {
 		g.snd_unlock = new AudioClip { name = "unlock" };
 		g.snd_wrong = new AudioClip { name = "wrong" };
 		g.skus = skus;
+		Host.Register("prefabs/skull", Host.MakePrefab(obj("skull", null)));
 		Transform stars_ptc = particles("ptc_stars");
 		g.ptc_stars_prefab = stars_ptc;
 		g.ptc_mailbox_prefab = particles("ptc_mailbox");
@@ -123,7 +124,7 @@ public static class scene_builder {
 		f.skies_files = new string[7];
 		for(int i = 0; i < 7; i++) {
 			f.skies_prefabs[i] = sky_prefab;
-			f.skies_files[i] = "sky" + i;
+			f.skies_files[i] = "sky";
 		}
 		obj("witch", front.transform, -3, 0, 2, 2).AddComponent<witch_front>();
 		obj("zaki", front.transform, 4, -2, 2, 2).AddComponent<frontzaki>();
@@ -220,16 +221,16 @@ public static class scene_builder {
 
 		// Dialogs.
 		Transform retry = dialog(h, "retry_ask", "restart", 29, "retry", 26);
-		GameObject hb = button("hourglass", retry, 33, 0, 0, -2.5f).gameObject;
+		GameObject hb = button("hourglass", retry, 33, 0, 0, -2.75f).gameObject;
 		text("name_s", text("name", hb.transform).transform);
-		button("video_hourglass", retry, 34, 0, 0, -2.5f);
+		button("video_hourglass", retry, 34, 0, 0, -2.75f);
 		dialog(h, "exit_ask", "yes", 37, "no", 38);
 		off(obj("tip_ask", h, 0, -8));
-		Transform pay = dialog(h, "pay_ask", "buy", 35, "free", 36);
+		Transform pay = dialog(h, "pay_ask", "buy", 35, "free", 36, -8, 4);
 		text("free", pay.FindChild("free"));
 		obj("pay_tap", pay).AddComponent<pay_tap>();
-		dialog(h, "buy_ask", "yes", 39, "no", 40);
-		dialog(h, "restart_ask", "yes", 30, "no", 31);
+		dialog(h, "buy_ask", "yes", 39, "no", 40, 0);
+		dialog(h, "restart_ask", "yes", 30, "no", 31, 0);
 		GameObject sr = obj("stage_results", h);
 		sr.AddComponent<stage_results>();
 		for(int i = 1; i <= 3; i++)
@@ -293,12 +294,12 @@ public static class scene_builder {
 			lf.AddComponent<levelframe>().level_id = lv;
 			Transform tab = obj("tab", lf.transform, 3, 0).transform;
 			text("name", tab, 0, 3.5f);
-			text("num", button("stars_need", tab, 42, lv, -2, -3.5f).transform);
-			Transform coins = button("coins_need", tab, 41, lv, 2, -3.5f).transform;
+			text("num", button("stars_need", tab, 42, lv, -2, 3).transform);
+			Transform coins = button("coins_need", tab, 41, lv, 2, 3).transform;
 			text("num", coins);
 			obj("glow", coins);
 			for(int st = 0; st < 10; st++) {
-				GameObject sf = obj("stage" + st, tab, st - 4.5f, st%2 == 0 ? 1 : -1);
+				GameObject sf = obj("stage" + st, tab, st - 4.5f, st%2 == 0 ? 1.5f : 0);
 				sf.AddComponent<AudioSource>();
 				sf.AddComponent<stageframe>().ptc_prefab = stars_ptc;
 				button("button", sf.transform, 100 + st, lv, 0, 0).avoid_drag = true;
@@ -309,15 +310,15 @@ public static class scene_builder {
 		off(ls);
 	}
 
-	// A stage: its map (a napsmap over maps/stage) holds three hangars (start, checkpoint, end), the mails, coins,
-	// a key and a mailbox along the corridor, and on a few stages of world 0 one world object each.
+	// A stage: its map (a napsmap over maps/stage, closed beyond the end) holds three hangars (start, checkpoint, end),
+	// the mails, coins, a key and the mailbox that both mails reach, and on a few stages of world 0 a world object.
 	static void add_stage(Transform level, int lv, int st, Transform sky, Transform stars_ptc) {
 		GameObject s = obj(level.name + " " + (st + 1), level);
 		Transform m = obj("map", s.transform).transform;
 		s.AddComponent<stage>().map = m;
 		napsmap n = m.gameObject.AddComponent<napsmap>();
 		n.map_file = "stage";
-		n.tile_file = "tiles";
+		n.tile_file = n.tile_file_2 = n.tile_file_3 = "tiles";
 		n.sky_file = n.sky_file_2 = n.sky_file_3 = "sky";
 		n.sky_prefab = n.sky_prefab_2 = n.sky_prefab_3 = sky;
 		n.tilemapWidth = 64;
@@ -327,7 +328,7 @@ public static class scene_builder {
 		float[] hx = {-24, 4, 26}, hy = {0, 0, 1};
 		for(int i = 0; i < 3; i++)
 			obj("hangar" + i, m, hx[i], hy[i], 3, i == 2 ? 5 : 2);
-		float[] mx = {-17, 12}, my = {0, 1.5f}, cx = {-13, 16, 20}, cy = {0, 1.5f, 1.5f};
+		float[] mx = {-17, -6.5f}, my = {0, 0}, cx = {-13, 16, 20}, cy = {0, 1.5f, 1.5f};
 		for(int i = 0; i < 2; i++)
 			obj("mail" + i, m, mx[i], my[i]).AddComponent<mail>();
 		for(int i = 0; i < 3; i++)
@@ -355,7 +356,9 @@ public static class scene_builder {
 			door.AddComponent<dynamic_object>().offset = new Vector3(0, 3, 0);
 			GameObject tr = obj("trigger", m, -14, 4);
 			tr.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-			tr.AddComponent<trigger>().linked_objects = new Transform[] { door.transform };
+			trigger tg = tr.AddComponent<trigger>();
+			tg.linked_objects = new Transform[] { door.transform };
+			tg.tile_set = 1;
 			break;
 		case 3:
 			obj("wind", m, -14, 4, 4, 3).AddComponent<wind_zone>().angle = 90;
@@ -365,6 +368,18 @@ public static class scene_builder {
 			break;
 		case 5:
 			obj("free_hourglass", m, -14, 3).AddComponent<free_hourglass>();
+			break;
+		case 6:
+			// A rope of five nodes from the ceiling, and a man hanging from its last node.
+			Transform r = obj("rope", m, -14, 5).transform;
+			for(int i = 0; i < 5; i++)
+				obj("node" + i, r);
+			r.gameObject.AddComponent<rope>();
+			r.GetChild(4).gameObject.AddComponent<Rigidbody>();
+			GameObject body = obj("man", m, -14, 0.5f);
+			body.AddComponent<Rigidbody>();
+			body.AddComponent<CharacterJoint>();
+			body.AddComponent<man>().attached_to = r.GetChild(4);
 			break;
 		}
 	}

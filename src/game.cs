@@ -132,7 +132,10 @@ public class game : MonoBehaviour {
 			if(hud_open("hiscoretable")) hud.hiscores_off(); else hud.hiscores_on();
 			break;
 		case 29:
+			// The question closes the pay or retry dialog under it; its no opens that one again.
 			hud.restart_ask_on();
+			hud.pay_ask_off();
+			hud.retry_ask_off();
 			break;
 		case 31:
 			hud.restart_ask_off();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 12's rope and job 24's tap-driven body.
+// Job 12's rope and hanging man, and job 24's tap-driven body.
 [Collection("scene")]
 public class BodyTests {
 	[Fact]
@@ -17,6 +17,26 @@ public class BodyTests {
 		Assert.True(end.y < 0);
 		Host.Run(0.1f);
 		Assert.Equal(Vector3.zero, r.transform.GetChild(0).localPosition);
+	}
+
+	[Fact]
+	public void hanging_man_joins_the_rope_on_its_stage_and_lets_go_when_dead() {
+		Scene.fresh();
+		game g = scene_builder.build().GetComponent<game>();
+		Host.Frame();
+		game_data.Instance().levels[0].stages[6].locked = 0;
+		game_data.Instance().first_time = false;
+		g.startup();
+		Host.Run(0.5f);
+		g.SendMessage("button_click", new[] { 106, 0 });
+		Host.Frame();
+		Transform m = g.get_level_map();
+		CharacterJoint j = m.FindChild("man").GetComponent<CharacterJoint>();
+		Assert.Same(m.FindChild("rope").GetChild(4).GetComponent<Rigidbody>(), j.connectedBody);
+		Assert.Equal(new Vector3(0, -0.1125f, 0), j.connectedAnchor);
+		m.FindChild("man").GetComponent<man>().alive = false;
+		Host.Frame();
+		Assert.Equal(0.0001f, j.breakForce);
 	}
 
 	[Fact]

@@ -46,4 +46,19 @@ public class MapTests {
 		Assert.Equal(5 | napsmap._FLIP_X, map.get_tile_at(1, 2, 1));
 		Directory.Delete(dir, true);
 	}
+
+	[Fact]
+	public void the_scene_stage_applies_its_placeholder_tiles_and_its_end_is_closed() {
+		Scene.fresh();
+		game g = scene_builder.build().GetComponent<game>();
+		Host.Frame();
+		g.startup();
+		Host.Frame();
+		Assert.NotNull(g.get_map().get_tex_tiles());
+		control c = GameObject.Find("plane").GetComponent<control>();
+		c.place(new Vector3(20, 4.5f, 0), 0, 9, 1);
+		Host.Run(1.5f);
+		Assert.Equal(999, g.get_game_state());
+		Assert.InRange(c.get_pos().x, 27.5f, 29);
+	}
 }

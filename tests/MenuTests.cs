@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +10,18 @@ public class MenuTests {
 	static game g;
 	static game_data d { get { return game_data.Instance(); } }
 	static Transform hud(string n) { return GameObject.Find("hud").transform.FindChild(n); }
-	// A finger held for a few frames, as a real tap is.
+	// A press reaches every working button within one unit of it, so no two shown buttons lie that close.
+	static void apart() {
+		floating_button[] shown = GameObject.Find("hud").GetComponentsInChildren<floating_button>().Where(b => b.working && !b.locked).ToArray();
+		foreach (floating_button a in shown)
+			foreach (floating_button b in shown)
+				Assert.True(a == b || Mathf.Abs(a.transform.position.x - b.transform.position.x) >= 1 || Mathf.Abs(a.transform.position.y - b.transform.position.y) >= 1, a.name + " and " + b.name);
+	}
+	// A finger held for a few frames on the screen, as a real tap is.
 	static void tap(Transform t) {
-		Host.TouchDown(Host.WorldToScreen(t.position));
+		Vector2 s = Host.WorldToScreen(t.position);
+		Assert.True(s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height, t.name + " is off the screen");
+		Host.TouchDown(s);
 		Host.Frame();
 		Host.Frame();
 		Host.TouchUp();
@@ -50,7 +60,7 @@ public class MenuTests {
 		Host.Run(1f);
 		Host.Tap(new Vector2(400, 240));
 		Host.Run(3f);
-		Assert.Equal(1, d.stage_mails_collected());
+		Assert.Equal(2, d.stage_mails_collected());
 		float flown = d.total_broom_used;
 		Scene.fresh();
 		Host.prefs_file = file;
@@ -191,6 +201,7 @@ public class MenuTests {
 	[Fact]
 	public void tip_shows_its_text_and_its_tap_sends_its_id() {
 		to_map(0);
+		tap(hud("levels"));
 		g.get_hud().ShowTip(0);
 		Host.Run(1.5f);
 		Transform t = hud("tip");
@@ -215,6 +226,27 @@ public class MenuTests {
 		Assert.True(t.gameObject.activeSelf);
 		tap(t.FindChild("tab"));
 		Assert.False(t.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void the_map_and_what_opens_over_it_keep_their_buttons_apart() {
+		to_map(0);
+		levelselection ls = hud("level_selection").GetComponent<levelselection>();
+		HudOverlay h = g.get_hud();
+		Action[] over = { () => { }, h.exit_ask_on, h.buy_ask_on, h.restart_ask_on, () => h.ShowTip(4) };
+		foreach (Action on in over) {
+			on();
+			Host.Run(1);
+			for (float x = 0; x > -78; x -= 0.5f) {
+				ls.force_pos(x);
+				Host.Frame();
+				apart();
+			}
+			h.exit_ask_off();
+			h.buy_ask_off();
+			h.restart_ask_off();
+			h.tip_off();
+		}
 	}
 
 	[Fact]
