@@ -917,7 +917,7 @@ public class HudOverlay: MonoBehaviour {
 				}
 			}
 			cutscene_timer -= Time.deltaTime;
-			if(cutscene_timer<=0f) {
+			if(cutscene_timer<=0f && cutscene_fade_timer>0f) {
 				cutscene_off();
 			}
 		}

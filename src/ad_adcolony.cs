@@ -33,10 +33,11 @@ public class ad_adcolony : MonoBehaviour
 	
 	public void jukebox_show_video()
 	{
-		// Freezes the game while the ad loads. OnVideoStarted sets the time scale back to 1.
+		// Freezes the game while the ad loads. OnVideoStarted sets the time scale back to 1, as does
+		// a video that can't be shown.
 		Time.timeScale = 0;
 		BroadcastMessage("music_stop");
-		AdColony.ShowVideoAd(zone1);
+		if(!AdColony.ShowVideoAd(zone1)) Time.timeScale = 1;
 	}
 	
 	public void jukebox_ask_video()
@@ -47,7 +48,7 @@ public class ad_adcolony : MonoBehaviour
 	{
 		Time.timeScale = 0;
 		BroadcastMessage("music_stop");
-		AdColony.ShowVideoAd(zone1);
+		if(!AdColony.ShowVideoAd(zone1)) Time.timeScale = 1;
 	}
 	
 	private void OnVideoStarted()

@@ -155,9 +155,9 @@ public class levelframe : MonoBehaviour {
 			lock_coins.FindChild ("num").gameObject.GetComponent<TextMesh> ().text = _gamedata.get_coins_needed (level_id).ToString ();
 			lock_stars.FindChild ("num").gameObject.GetComponent<TextMesh> ().text = _gamedata.get_stars_needed (level_id).ToString ();
 
-			// Glow is cleared first each frame; it ends active only while a promotion runs for the
-			// level after the current one.
-			if (glow.gameObject.activeSelf) 
+			// Glow is cleared unless a promotion runs for the level after the current one; then it is
+			// switched on and pulses.
+			if (glow.gameObject.activeSelf && !(_gamedata.promo_time > 0 && _gamedata.current_level + 1 == level_id)) 
 			{
 				glow.gameObject.SetActive (false);
 			}

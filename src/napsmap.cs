@@ -45,7 +45,7 @@ public class napsmap : MonoBehaviour {
 	public void assign_tiles(int t)
 	{
 		if(tiles_textures == null) { book_assign_tiles = t;  return; }
-		if(col_tiles_texture == null) { book_assign_tiles = t;  return; }
+		if(col_tiles_textures == null) { book_assign_tiles = t;  return; }
 		if(tiles_textures[t] == null) { book_assign_tiles = t;  return; }
 		if(col_tiles_textures[t] == null) { book_assign_tiles = t;  return; }
 		
@@ -129,7 +129,7 @@ public class napsmap : MonoBehaviour {
 	{
 		if(!this.allow_undo) return;
 		
-		if(undo_tiles == null)
+		if(undo_tiles == null || undo_tiles.Length != tiles.Length)
 			undo_tiles = new ushort[tilemapWidth*tilemapHeight*2];
 		System.Buffer.BlockCopy(tiles,0,undo_tiles,0,tilemapWidth*tilemapHeight*2*2);
 	}
@@ -268,7 +268,7 @@ public class napsmap : MonoBehaviour {
 		if(this.transform.parent != null)
 		{
 			napsmap pmap = this.transform.parent.gameObject.GetComponent<napsmap>();
-			if(this.transform.parent != null && this.transform.parent.transform.parent != null)
+			if(!pmap && this.transform.parent.transform.parent != null)
 				pmap = this.transform.parent.transform.parent.gameObject.GetComponent<napsmap>();
 			
 			if(pmap)
@@ -366,6 +366,7 @@ public class napsmap : MonoBehaviour {
 	{
 		if(map_sky)
 			Destroy(map_sky.gameObject);
+		map_sky = null;
 		
 		if(sky_prefab)
 		{
@@ -375,12 +376,13 @@ public class napsmap : MonoBehaviour {
 				map_sky = Instantiate(sky_prefab,new Vector3(0,0,0),new Quaternion(0,0,0,0)) as Transform;
 				break;
 			case 1:
-				map_sky = Instantiate(sky_prefab_2,new Vector3(0,0,0),new Quaternion(0,0,0,0)) as Transform;
+				if(sky_prefab_2) map_sky = Instantiate(sky_prefab_2,new Vector3(0,0,0),new Quaternion(0,0,0,0)) as Transform;
 				break;
 			case 2:
-				map_sky = Instantiate(sky_prefab_3,new Vector3(0,0,0),new Quaternion(0,0,0,0)) as Transform;
+				if(sky_prefab_3) map_sky = Instantiate(sky_prefab_3,new Vector3(0,0,0),new Quaternion(0,0,0,0)) as Transform;
 				break;
 			}
+			if(!map_sky) return;
 			
 			map_sky.transform.parent = transform;
 			map_sky.transform.localPosition = new Vector3(0,0,100);
@@ -595,6 +597,7 @@ public class napsmap : MonoBehaviour {
 		if(t.gameObject.GetComponent<MeshFilter>() != null)
 		{
 			GameObject.DestroyImmediate(t.gameObject.GetComponent<MeshFilter>());
+			if(mesh[layer]) GameObject.DestroyImmediate(mesh[layer]);
 			mesh[layer] = null;
 		}
 		meshFilter[layer] = t.gameObject.AddComponent<MeshFilter>();

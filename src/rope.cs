@@ -76,7 +76,7 @@ public class rope : MonoBehaviour {
 	void Update () {
 		rope_solve();
 		
-		for(float t=Time.deltaTime; t>0.0f; t-=Time.deltaTime)
+		for(float t=Time.deltaTime; t>0.0f; t-=0.01f)
 		{
 			rope_simulate(0.01f);
 		}

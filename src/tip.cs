@@ -123,8 +123,9 @@ public class tip : MonoBehaviour {
         if (hg500)
             hg500.gameObject.SetActive(false);
 
-        // Everything is hidden above this point, so an out-of-range tip leaves an empty popup.
-        if (_tip >= 255) return;
+        // Everything is hidden above this point, and the previous tip's prefab goes, so an
+        // out-of-range tip leaves an empty popup.
+        if (_tip >= 255) { if (tipp != null) Destroy(tipp.gameObject); return; }
 
         string str_ = "str_tip_" + _tip.ToString();
 
@@ -268,12 +269,10 @@ public class tip : MonoBehaviour {
 
                             switch (__tip)
                             {
-                                // With no tip shown, the tap sends 300 at once and leaves the
-                                // popup open.
+                                // With no tip shown, the tap sends 300 and leaves the popup open.
                                 case 255:
                                     back_msg[0] = 300;
                                     back_msg[1] = 0;
-                                    if (_game) _game.gameObject.SendMessage("button_click", back_msg);
                                     not_close_buy_now = true;
                                     break;
                                 case 0:

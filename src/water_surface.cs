@@ -16,6 +16,7 @@ public class water_surface : MonoBehaviour {
 
         GameObject g_game = GameObject.Find("game");
         if (g_game) _game = g_game.GetComponent<game>();
+        us = GetComponent<Renderer>().material.mainTextureScale.x;
 
         fit();
 	}
@@ -71,8 +72,8 @@ public class water_surface : MonoBehaviour {
         Vector2 uv_scale = GetComponent<Renderer>().material.mainTextureScale;
         Vector2 uv_pos = GetComponent<Renderer>().material.mainTextureOffset;
        
-        uv_scale.x *= transform.localScale.x / map.tileWidth;
-        uv_pos.x += uv_offset;
+        uv_scale.x = us * transform.localScale.x / map.tileWidth;
+        uv_pos.x = uv_offset;
 
         GetComponent<Renderer>().material.mainTextureScale = uv_scale;
         GetComponent<Renderer>().material.mainTextureOffset = uv_pos;

@@ -14,7 +14,8 @@ public class BodyTests {
 		Vector3 end = r.transform.GetChild(3).localPosition;
 		Assert.Equal(Vector3.zero, r.transform.GetChild(0).localPosition);
 		Assert.InRange(end.x, 2.99f, 3.01f);
-		Assert.True(end.y < 0);
+		// A 1/60 s frame is two 0.01 s steps: gravity 0.1 moves the end 0.00001 and then 0.00002.
+		Assert.Equal(-0.00003f, end.y, 6);
 		Host.Run(0.1f);
 		Assert.Equal(Vector3.zero, r.transform.GetChild(0).localPosition);
 	}

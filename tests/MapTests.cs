@@ -61,4 +61,26 @@ public class MapTests {
 		Assert.Equal(999, g.get_game_state());
 		Assert.InRange(c.get_pos().x, 27.5f, 29);
 	}
+
+	[Fact]
+	public void a_later_tile_set_applies_without_its_sky_and_the_map_can_grow() {
+		Scene.fresh();
+		Texture2D t = new Texture2D(64, 64);
+		foreach (string p in new[] { "tiles/b", "tiles/IOS/b", "tiles/c_b" }) Host.Register(p, t);
+		napsmap map = new GameObject("map").AddComponent<napsmap>();
+		map.tile_file_2 = "b";
+		map.sky_prefab = Host.MakePrefab(new GameObject("sky").transform);
+		map.allow_undo = true;
+		map.Materials = new Material[] { new Material() };
+		Host.Frame();
+		// Set 1 applies though set 0 never did; it has no sky prefab, so no sky.
+		map.assign_tiles(1);
+		map.create_sky(1);
+		Host.Frame();
+		Assert.Same(t, map.get_tex_tiles());
+		Assert.Equal(0, map.transform.childCount);
+		map.create(4, 4, null, false);
+		map.create(8, 8, null, false);
+		Assert.Equal(8 * 8 * 2, map.get_tiles().Length);
+	}
 }

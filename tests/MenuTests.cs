@@ -212,7 +212,15 @@ public class MenuTests {
 		tap(t.FindChild("tab"));
 		Assert.Equal(10, g.get_hud().current_tip);
 		Assert.True(t.FindChild("25hourglasses").gameObject.activeSelf);
+		// A tip without a number drops the last tip's prefab.
+		tip tp = t.GetComponent<tip>();
+		tp.set_tip(0);
+		tp.set_tip(255);
+		Host.Frame();
+		Assert.Null(t.FindChild("tip_hourglass(Clone)"));
 	}
+
+	class clicks : MonoBehaviour { public int n300; void button_click(int[] d) { if (d[0] == 300) n300++; } }
 
 	[Fact]
 	public void first_start_plays_stage_0_with_the_first_tip_and_its_tap_closes_it() {
@@ -224,8 +232,10 @@ public class MenuTests {
 		Assert.Equal(1, g.get_game_state());
 		Transform t = hud("tip_first");
 		Assert.True(t.gameObject.activeSelf);
+		clicks k = g.gameObject.AddComponent<clicks>();
 		tap(t.FindChild("tab"));
 		Assert.False(t.gameObject.activeSelf);
+		Assert.Equal(1, k.n300);
 	}
 
 	[Fact]

@@ -232,8 +232,15 @@ public class StageTests {
 	public void water_drains_oxygen_to_a_crash() {
 		Scene.fresh();
 		start(0, 1);
+		obj("water").GetComponent<water_surface>().uv_speed = 0.6f;
 		land(obj("water"));
 		Host.Run(2);
+		// The texture keeps one repeat a tile and scrolls at its speed.
+		Material mat = obj("water").GetComponent<Renderer>().material;
+		float o = mat.mainTextureOffset.x;
+		Host.Frame();
+		Assert.Equal(obj("water").localScale.x / g.get_map().tileWidth, mat.mainTextureScale.x, 3);
+		Assert.Equal(0.01f, mat.mainTextureOffset.x - o, 4);
 		Assert.True(g.oxy.gameObject.activeSelf);
 		Assert.InRange(g.get_oxy_value(), 0.5f, 0.7f);
 		Host.Run(3.2f);

@@ -116,6 +116,10 @@ public class StoreTests {
 		(game g, listener l) = video_scene();
 		g.GetComponent<ad_adcolony>().jukebox_show_video();
 		Assert.Equal(new[] { "music_stop 0 False", "video_ad_watched True 1 False" }, l.log);
+		// With no video in the zone the game goes on at once.
+		AdColony.Configure("1.05", "app");
+		g.GetComponent<ad_adcolony>().jukebox_show_video();
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
