@@ -408,7 +408,7 @@ public class game : MonoBehaviour {
 		cur_stage().retries++;
 		_gamedata.total_retries++;
 		_gamedata.save();
-		if(_gamedata.hourglasses <= 0 || _gamedata.time_machine_time < 1.25f)
+		if(!can_rewind())
 			hud.ShowTip(0);
 		hud.retry_ask_on();
 	}
@@ -474,8 +474,11 @@ public class game : MonoBehaviour {
 		moments.Add(t);
 		while(play_time - moments[0].time > 3) moments.RemoveAt(0);
 		_gamedata.time_machine_time = play_time - moments[0].time;
-		if(_gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f) hud.hourglass_on(); else hud.hourglass_off();
+		if(can_rewind()) hud.hourglass_on(); else hud.hourglass_off();
 	}
+
+	// An hourglass is held and enough time is kept to rewind.
+	bool can_rewind() { return _gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f; }
 
 	// The plane runs back through the moments for a second behind the time warp, then the oldest is restored.
 	void rewind() {
@@ -580,7 +583,7 @@ public class game : MonoBehaviour {
 			start_stage(_gamedata.current_level, _gamedata.current_stage);
 			break;
 		case 33:
-			if(_gamedata.hourglasses > 0 && _gamedata.time_machine_time >= 1.25f && rewind_time < 0 && (game_state == 1 && !paused || game_state == 999)) {
+			if(can_rewind() && rewind_time < 0 && (game_state == 1 && !paused || game_state == 999)) {
 				_gamedata.hourglasses--;
 				_gamedata.save();
 				hud.retry_ask_off();
