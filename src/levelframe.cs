@@ -157,12 +157,13 @@ public class levelframe : MonoBehaviour {
 
 			// Glow is cleared unless a promotion runs for the level after the current one; then it is
 			// switched on and pulses.
-			if (glow.gameObject.activeSelf && !(_gamedata.promo_time > 0 && _gamedata.current_level + 1 == level_id)) 
+			bool promo = _gamedata.promo_time > 0 && _gamedata.current_level + 1 == level_id;
+			if (glow.gameObject.activeSelf && !promo) 
 			{
 				glow.gameObject.SetActive (false);
 			}
 
-			if (_gamedata.promo_time > 0 && _gamedata.current_level + 1 == level_id) {
+			if (promo) {
 						if (!glow.gameObject.activeSelf) {
 								glow.gameObject.SetActive (true);
 						} else {
