@@ -135,7 +135,7 @@ class stage_data
 
 		retries = (ushort)PlayerPrefs.GetInt (pref + "retr");
 		best_score = (ushort)PlayerPrefs.GetInt (pref + "best");
-		stars = (ObscuredByte)(byte)ObscuredPrefs.GetInt (pref + "star");
+		stars = (byte)ObscuredPrefs.GetInt (pref + "star");
 		completed = (byte)PlayerPrefs.GetInt (pref + "cmptl");
 
 		coins_collected = (ushort)PlayerPrefs.GetInt (pref + "cncl");
@@ -187,7 +187,7 @@ class stage_data
 		best_score = 0;
 		restart_distance = 0;
 		
-		stars = (ObscuredByte)(byte)0;
+		stars = (byte)0;
 
 		coins_collected = 0;
 		mails_delivered = 0;

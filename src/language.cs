@@ -19,13 +19,13 @@ public class language : MonoBehaviour {
 
 			// Element 0 holds the entry count; entry l occupies indices 6+6l to 11+6l, e.g. l=1
 			// uses 12..17.
-			int num = (int)(int.Parse (jarray [0].ToString ()));
+			int num = int.Parse (jarray [0].ToString ());
 
 			int item_per_stage = 6;
 			int offset = item_per_stage;
 			
 			// Receivers size their storage as count*6 plus 10 spare slots.
-			BroadcastMessage ("init_language_strings", (int)(num * item_per_stage + 10));
+			BroadcastMessage ("init_language_strings", num * item_per_stage + 10);
 
 			for (int l = 0; l < num; l++)
 			{
@@ -34,7 +34,7 @@ public class language : MonoBehaviour {
 
 				for (int i = 0; i < item_per_stage; i++)
 				{
-					strarray[i] = jarray[(int)(offset + l * item_per_stage + i)].ToString ();
+					strarray[i] = jarray[offset + l * item_per_stage + i].ToString ();
 				}
 				BroadcastMessage ("add_language_string", strarray);	
 			}

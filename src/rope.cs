@@ -130,7 +130,7 @@ public class rope : MonoBehaviour {
 			if(dist != 0)
 			{
 				Vector3 normalized = delta;
-				normalized *= (float)((float)1/dist);
+				normalized *= 1/dist;
 				f += normalized*(dist-springs[i].springLength)*-springs[i].springConstant;
 			}
 			

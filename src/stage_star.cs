@@ -34,7 +34,7 @@ public class stage_star : MonoBehaviour {
 		}
 		else
 		{
-			_scale = (float)(1 + Mathf.Sin(enter*1.57f)*2);
+			_scale = 1 + Mathf.Sin(enter*1.57f)*2;
 		}
 		
 		transform.localScale = new Vector3(scale.x*_scale, scale.y*_scale, 1);

@@ -63,7 +63,7 @@ public class stageframe : MonoBehaviour {
 		
 		if(enter > 0)
 		{
-			_scale = (float)(1 + Mathf.Sin(enter*1.57f)*2);
+			_scale = 1 + Mathf.Sin(enter*1.57f)*2;
 		}
 		
 		btn.transform.localScale = new Vector3(scale.x*_scale, scale.y*_scale, 1);

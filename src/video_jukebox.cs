@@ -106,7 +106,7 @@ public class video_jukebox : MonoBehaviour {
               {
                   int network = (i + current_network) % 2;
 
-                  switch ((int)network)
+                  switch (network)
                   {
                       case 0: if (available_heyzap == true) selected_network = network; break;
                       case 1: if (available_unityads == true) selected_network = network; break;
