@@ -13,9 +13,7 @@ public class language : MonoBehaviour {
 		if (load_object != null) {
 			string jsonData = load_object.ToString ();
 
-			ArrayList jarray = new ArrayList ();
-
-			jarray = (ArrayList)MiniJSON.jsonDecode (jsonData);
+			ArrayList jarray = (ArrayList)MiniJSON.jsonDecode (jsonData);
 
 			// Element 0 holds the entry count; entry l occupies indices 6+6l to 11+6l, e.g. l=1
 			// uses 12..17.

@@ -104,7 +104,6 @@ public class level_selection : MonoBehaviour {
 	bool inout = false;
 	// Use this for initialization
 	void Start () {
-		bool t = true;
 		input_class = gameObject.GetComponent<input>();
 		_levels = transform.FindChild("_levels");
 		_stages = transform.FindChild("_stages");
@@ -182,7 +181,7 @@ public class level_selection : MonoBehaviour {
 		// Checked once, in Start; inout flips on each pass, and true selects the slide-out.
 		if (input_class.get_click (0)) 
 		{
-			inout ^= t;
+			inout ^= true;
 			if(inout)
 			{
 				levels_out();

@@ -23,13 +23,9 @@ public class test : MonoBehaviour {
         {
 
             // ToEuler returns radians, so the z angle goes straight into Cos and Sin.
-            Vector3 pos = transform.localRotation.ToEuler();
-            Vector3 dir = new Vector3(0, 0, 1);
-            Vector3 vel;
-
-            float angle = pos.z;
-            vel = new Vector3(Mathf.Cos(angle) * 10, Mathf.Sin(angle) * 10, 0);
-            rb.velocity = vel;
+            Vector3 euler = transform.localRotation.ToEuler();
+            float angle = euler.z;
+            rb.velocity = new Vector3(Mathf.Cos(angle) * 10, Mathf.Sin(angle) * 10, 0);
             rb.angularVelocity = rb.velocity.magnitude * 10;
         }
     }

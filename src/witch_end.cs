@@ -65,8 +65,7 @@ public class witch_end : MonoBehaviour {
 				verse *= -1;
 			}
 		}
-		float ang = 360.0f * Mathf.SmoothStep (0,1,rtm) * verse + Mathf.Sin (tm * 1.5f) * 15;
-		angle = ang;
+		angle = 360.0f * Mathf.SmoothStep (0,1,rtm) * verse + Mathf.Sin (tm * 1.5f) * 15;
 		transform.localRotation = Quaternion.Euler (0,0,angle);
 		if( rtm > 0 )
 		{
