@@ -198,85 +198,85 @@ public class HudOverlay: MonoBehaviour {
 		// matching world x.
 		Vector3 d = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width,Screen.height/2,0));
 		Vector3 p = distance.localPosition;
-		float d2 = 0.7f;
-		p.x = d.x-d2;
+		float right_margin = 0.7f;
+		p.x = d.x-right_margin;
 		distance.localPosition = p;
 		p = retries.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		retries.localPosition = p;
 		p = stars.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		stars.localPosition = p;
 		// right_pos and left_pos are the resting x of the right and left columns, and LateUpdate
 		// slides the counters relative to them.
 		right_pos = p.x;
 		p = hourglass.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		hourglass.localPosition = p;
 		p = hourglass_offline.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		hourglass_offline.localPosition = p;
 		p = mails_delivered.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		mails_delivered.localPosition = p;
 		p = key.localPosition;
-		p.x = d.x-d2;
+		p.x = d.x-right_margin;
 		key.localPosition = p;
 
-		float d3 = 0.7f;
+		float left_margin = 0.7f;
 		d = Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height/2,0));
 		p = coins.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		coins.localPosition = p;
 		p = coins_found.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		coins_found.localPosition = p;
 
 		left_pos = p.x;
 		p = pause.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		pause.localPosition = p;
 		// The menu buttons sit 1.3 apart to the right of pause. With ads on, moreapps takes the
 		// slot at +6.5, facebook goes to +7.8 and restart to +9.1. Without ads, facebook moves to
 		// +6.5 and restart to +7.8.
-		float d1 = 1.3f;
-		p.x+=d1;
+		float button_spacing = 1.3f;
+		p.x+=button_spacing;
 		levels.localPosition = p;
-		p.x+=d1;
+		p.x+=button_spacing;
 		shop.localPosition = p;
-		p.x+=d1;
+		p.x+=button_spacing;
 		hiscores.localPosition = p;
-		p.x+=d1;
+		p.x+=button_spacing;
 		achievements.localPosition = p;
-		p.x+=d1;
+		p.x+=button_spacing;
 		if(_gamedata.ads_enabled) {
 			moreapps.localPosition = p;
-			p.x+=d1;
+			p.x+=button_spacing;
 		}else {
 			moreapps.gameObject.SetActive(false);
 		}
 		facebook.localPosition = p;
-		p.x+=d1;
+		p.x+=button_spacing;
 		restart.localPosition = p;
 		p = compass.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		compass.localPosition = p;
 		p = enemy.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		enemy.localPosition = p;
 		p = air.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		air.localPosition = p;
 		p = magnet.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		magnet.localPosition = p;
 		p = chest.localPosition;
-		p.x = d.x+d3;
+		p.x = d.x+left_margin;
 		chest.localPosition = p;
 		
 		d = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width,Screen.height/2,0));
 		p = mails.localPosition;
-		p.x = d.x-1f-d2;
+		p.x = d.x-1f-right_margin;
 		mails.localPosition = p;
 		d = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width,Screen.height/2,0));
 		screen_width = d.x;
@@ -1144,12 +1144,12 @@ public class HudOverlay: MonoBehaviour {
 	/// </summary>
 	public void spend_coin(int ns) {
 		for(int i=0; i<ns; i++){	
-			Transform ticket_tmp = Instantiate(_game.spend_coin_prefab, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as Transform;
-			ticket_tmp.transform.parent = coins.transform;
-			ticket_tmp.transform.localPosition = new Vector3(0f, 0f, 2*i);
-			ticket_tmp.transform.localScale = new Vector3(1f, 1f, 1f);
-			ticket_tmp.gameObject.GetComponent<spend_coin>().delay = i*0.25f;
-			ticket_tmp.gameObject.GetComponent<spend_coin>().init();
+			Transform coin = Instantiate(_game.spend_coin_prefab, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as Transform;
+			coin.transform.parent = coins.transform;
+			coin.transform.localPosition = new Vector3(0f, 0f, 2*i);
+			coin.transform.localScale = new Vector3(1f, 1f, 1f);
+			coin.gameObject.GetComponent<spend_coin>().delay = i*0.25f;
+			coin.gameObject.GetComponent<spend_coin>().init();
 		}
 	}
 
@@ -1167,12 +1167,12 @@ public class HudOverlay: MonoBehaviour {
 		}
 		for(int i=0; i<6; i++) {
 			if(i<n) {
-				Transform ticket_tmp = Instantiate(_game.earn_coin_prefab, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as Transform;
-				ticket_tmp.transform.parent = coins.transform;
-				ticket_tmp.transform.localPosition = new Vector3(0f, 4f, -2*i);
-				ticket_tmp.transform.localScale = new Vector3(1f, 1f, 1f);
-				ticket_tmp.gameObject.GetComponent<earn_coin>().delay = i*0.5f;
-				ticket_tmp.gameObject.GetComponent<earn_coin>().init();
+				Transform coin = Instantiate(_game.earn_coin_prefab, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 0f)) as Transform;
+				coin.transform.parent = coins.transform;
+				coin.transform.localPosition = new Vector3(0f, 4f, -2*i);
+				coin.transform.localScale = new Vector3(1f, 1f, 1f);
+				coin.gameObject.GetComponent<earn_coin>().delay = i*0.5f;
+				coin.gameObject.GetComponent<earn_coin>().init();
 			}
 		}
 	}

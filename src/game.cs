@@ -528,10 +528,10 @@ public class game : MonoBehaviour {
 	void stage_end() {
 		stage_data s = cur_stage();
 		level_data l = _gamedata.levels[_gamedata.current_level];
-		int st = 1;
-		if(s.mails_delivered == (1 << mails.Length) - 1) st |= 2;
-		if((s.coins_collected | s.tmp_coins_collected) == (1 << coins.Length) - 1) st |= 4;
-		s.stars = (byte)((byte)s.stars | st);
+		int star_bits = 1;
+		if(s.mails_delivered == (1 << mails.Length) - 1) star_bits |= 2;
+		if((s.coins_collected | s.tmp_coins_collected) == (1 << coins.Length) - 1) star_bits |= 4;
+		s.stars = (byte)((byte)s.stars | star_bits);
 		_gamedata.stars = game_data.bits((byte)s.stars);
 		_gamedata.coins += game_data.bits(s.tmp_coins_collected & ~s.coins_collected);
 		s.coins_collected |= s.tmp_coins_collected;

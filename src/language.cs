@@ -19,20 +19,20 @@ public class language : MonoBehaviour {
 			// uses 12..17.
 			int num = int.Parse (jarray [0].ToString ());
 
-			int item_per_stage = 6;
-			int offset = item_per_stage;
+			int items_per_entry = 6;
+			int offset = items_per_entry;
 			
 			// Receivers size their storage as count*6 plus 10 spare slots.
-			BroadcastMessage ("init_language_strings", num * item_per_stage + 10);
+			BroadcastMessage ("init_language_strings", num * items_per_entry + 10);
 
 			for (int l = 0; l < num; l++)
 			{
 				// Only the first six slots are overwritten; the last three keep these letters.
 				string[] strarray = new string[]{"a", "b", "c", "d", "e", "f", "g", "h", "i"};
 
-				for (int i = 0; i < item_per_stage; i++)
+				for (int i = 0; i < items_per_entry; i++)
 				{
-					strarray[i] = jarray[offset + l * item_per_stage + i].ToString ();
+					strarray[i] = jarray[offset + l * items_per_entry + i].ToString ();
 				}
 				BroadcastMessage ("add_language_string", strarray);	
 			}

@@ -17,11 +17,11 @@ public class level_frame : MonoBehaviour {
 	bool do_in;
 
 	/// <summary>
-	/// Starts the slide-out: after od seconds out_time rises from 0 at 4 per second.
+	/// Starts the slide-out: after delay seconds out_time rises from 0 at 4 per second.
 	/// </summary>
-	public void set_out(float od)
+	public void set_out(float delay)
 	{
-		out_delay = od;
+		out_delay = delay;
 		out_time = 0;
 		do_out = true;
 		do_in = false;
@@ -31,9 +31,9 @@ public class level_frame : MonoBehaviour {
 	/// <summary>
 	/// Starts the slide-in from the fully-out offset; call after set(), which zeroes out_time.
 	/// </summary>
-	public void set_in(float od)
+	public void set_in(float delay)
 	{
-		in_delay = od;
+		in_delay = delay;
 		out_time = 1;
 		do_in = true;
 		do_out = false;

@@ -19,7 +19,7 @@ public class level_selection : MonoBehaviour {
 				int num = i + j*4;
 				level_frame lf = lv_btn[i + j*4].gameObject.GetComponent<level_frame>();
 				float a = 0;
-				float rand = 0;
+				float delay = 0;
 				// type is always 3, so every button waits index*0.0625 s (button 11: 0.6875 s) and
 				// moves at 4.71 rad, straight down.
 				int type = 3;
@@ -27,22 +27,22 @@ public class level_selection : MonoBehaviour {
 				{
 				case 0:
 					
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = ((i + j*4) % 4) * 1.57f;
 					break;
 				case 1:
 					
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 2:
 					
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 3:
 					
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 					
@@ -54,7 +54,7 @@ public class level_selection : MonoBehaviour {
 
 
 				// Must follow set(), since set() resets out_time and set_in() restores it to 1.
-				lf.set_in(rand);
+				lf.set_in(delay);
 			}
 		}
 		
@@ -69,25 +69,25 @@ public class level_selection : MonoBehaviour {
 				int num = i + j*4;
 				level_frame lf = lv_btn[i + j*4].gameObject.GetComponent<level_frame>();
 				float a = 0;
-				float rand = 0;
+				float delay = 0;
 				int type = 3;
 				switch(type)
 				{
 				case 0:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = ((i + j*4) % 4) * 1.57f;
 					break;
 				case 1:
 					
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 2:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 3:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 					
@@ -95,7 +95,7 @@ public class level_selection : MonoBehaviour {
 				
 				lf.set(i + j*4, num % 4, (num == 0)?true:false, i + j*4, a, lv_btn[i + j*4].transform.localPosition);	
 
-				lf.set_out(rand);
+				lf.set_out(delay);
 			}
 		}
 		
@@ -123,24 +123,24 @@ public class level_selection : MonoBehaviour {
 				lv_btn[i + j*4].transform.parent = _levels.transform;
 
 				float a = 0;
-				float rand = 0;
+				float delay = 0;
 				int type = 3;
 				switch(type)
 				{
 				case 0:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = ((i + j*4) % 4) * 1.57f;
 					break;
 				case 1:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 2:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 				case 3:
-					rand = (i + j*4) * 0.125f/2;
+					delay = (i + j*4) * 0.125f/2;
 					a = (type) * 1.57f;
 					break;
 					
@@ -148,7 +148,7 @@ public class level_selection : MonoBehaviour {
 				
 				lf.set(i + j*4, num % 4, (num == 0)?true:false, i + j*4, a, lv_btn[i + j*4].transform.localPosition);	
 
-				lf.set_in(rand);
+				lf.set_in(delay);
 			}
 		}
 

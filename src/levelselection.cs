@@ -162,8 +162,8 @@ public class levelselection : MonoBehaviour {
 
     float face_alpha = Mathf.Sin(cutscene_timer * 3.14f);
     Vector3 zaki_scl = new Vector3(6 * face_alpha + 1, 5 * face_alpha + 0.7f, 1.0f);
-    float zaki_roty = Mathf.Sin(Time.realtimeSinceStartup * 5.0f) * 0.125f;
-    zaki.transform.localScale = new Vector3(zaki_scl.x - zaki_roty, zaki_scl.y + zaki_roty, 1.0f);
+    float zaki_wobble = Mathf.Sin(Time.realtimeSinceStartup * 5.0f) * 0.125f;
+    zaki.transform.localScale = new Vector3(zaki_scl.x - zaki_wobble, zaki_scl.y + zaki_wobble, 1.0f);
     zaki.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, -15.0f + face_alpha * 30.0f);
 
 	  if (pos.x > -5.0f) {

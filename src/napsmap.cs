@@ -649,8 +649,8 @@ public class napsmap : MonoBehaviour {
 		
 		float BLEED_OFFSET = this.BleedingOffset;
 		
-		int x = 0;
-		newTriangles.Add(x,new List<int>());
+		int submesh = 0;
+		newTriangles.Add(submesh,new List<int>());
 		
 		int index = -1;
 		
@@ -671,11 +671,11 @@ public class napsmap : MonoBehaviour {
 			ushort tw = 1;
 			ushort th = 1;
 			
-			for(int x2 = 0; x2 < tilemapWidth;x2++)
+			for(int x = 0; x < tilemapWidth;x++)
 			{
 				bool fx = false, fy = false;
 				
-				ushort w = tiles[x2+tilemapWidth*y+add];
+				ushort w = tiles[x+tilemapWidth*y+add];
 				if(((w & _MARK) == _MARK)) continue;
 				ushort f = (ushort)(w & T_MASK);
 				
@@ -692,9 +692,9 @@ public class napsmap : MonoBehaviour {
 				{
 					ushort of = (ushort)(w & T_MASK);
 					
-					for(int dx = 1; dx < tilemapWidth-x2; dx++)
+					for(int dx = 1; dx < tilemapWidth-x; dx++)
 					{
-						ushort of2 = tiles[add+x2+dx+tilemapWidth*y];
+						ushort of2 = tiles[add+x+dx+tilemapWidth*y];
 						
 						if(fx & ((of2 & _FLIP_X) == 0)) break;
 						if(!fx & !((of2 & _FLIP_X) == 0)) break;
@@ -720,8 +720,8 @@ public class napsmap : MonoBehaviour {
 						bool fits = true;
 						for(int dx = 0; dx < tw; dx++)
 						{
-							ushort of1 = (ushort)(tiles[add+x2+dx+tilemapWidth*(y+dy-1)] & M_MASK);
-							ushort of2 = (ushort)(tiles[add+x2+dx+tilemapWidth*(y+dy)] & M_MASK);
+							ushort of1 = (ushort)(tiles[add+x+dx+tilemapWidth*(y+dy-1)] & M_MASK);
+							ushort of2 = (ushort)(tiles[add+x+dx+tilemapWidth*(y+dy)] & M_MASK);
 							
 							if((of1 & _MARK) == _MARK) {fits = false; break;}
 							if((of2 & _MARK) == _MARK) {fits = false; break;}
@@ -746,11 +746,11 @@ public class napsmap : MonoBehaviour {
 					for(int dy = 0; dy < th; dy++)
 					for(int dx = 0; dx < tw; dx++)
 					{
-						tiles[add+x2+dx+(y+dy)*tilemapWidth] |= _MARK;
+						tiles[add+x+dx+(y+dy)*tilemapWidth] |= _MARK;
 					}
 				}
 				
-				Vector3 TL = new Vector3(x2*tileWidth,-(tileHeight*(y+(th-1))),0);
+				Vector3 TL = new Vector3(x*tileWidth,-(tileHeight*(y+(th-1))),0);
 				Vector3 BR = TL + new Vector3(tileWidth*(tw),tileHeight*(th),0);
 				
 				TL += workTL;
@@ -770,13 +770,13 @@ public class napsmap : MonoBehaviour {
 				index += 4;
 				
 				{
-				newTriangles[x].Add(index-3);
-				newTriangles[x].Add(index-1);
-				newTriangles[x].Add(index-2);
+				newTriangles[submesh].Add(index-3);
+				newTriangles[submesh].Add(index-1);
+				newTriangles[submesh].Add(index-2);
 				
-				newTriangles[x].Add(index-2);
-				newTriangles[x].Add(index-1);
-				newTriangles[x].Add(index-0);
+				newTriangles[submesh].Add(index-2);
+				newTriangles[submesh].Add(index-1);
+				newTriangles[submesh].Add(index-0);
 				}
 				
 				if(fx)
@@ -819,7 +819,7 @@ public class napsmap : MonoBehaviour {
 		
 		mesh[layer].vertices = newVertices.ToArray();
 		mesh[layer].uv = newUVs.ToArray();
-		mesh[layer].triangles = newTriangles[x].ToArray();
+		mesh[layer].triangles = newTriangles[submesh].ToArray();
 		
 		meshFilter[layer].mesh = mesh[layer];
 		

@@ -26,7 +26,7 @@ public class video_network_heyzap
     {
         HeyzapAds.start(PublisherId, HeyzapAds.FLAG_NO_OPTIONS);
 
-        HZIncentivizedAd.AdDisplayListener listener2 = delegate(string adState, string adTag)
+        HZIncentivizedAd.AdDisplayListener listener = delegate(string adState, string adTag)
         {
             Debug.Log("heyzap adState " + adState + " - " + adTag);
 
@@ -78,7 +78,7 @@ public class video_network_heyzap
             }
         };
 
-        HZIncentivizedAd.setDisplayListener(listener2);
+        HZIncentivizedAd.setDisplayListener(listener);
     }
     
      /// <summary>
